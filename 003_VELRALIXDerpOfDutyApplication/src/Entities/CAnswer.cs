@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using VELRALIX.DerpOfDuty.Application.Scripts;
 using VELRALIX.DerpOfDuty.Data.Xml;
-using VELRALIX.Utilities;
 
 namespace VELRALIX.DerpOfDuty.Application.Entities
 {

@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using VELRALIX.DerpOfDuty.Enumerations;
 using VELRALIX.DerpOfDuty.Data.Xml;
 using VELRALIX.Utilities;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 
 using VELRALIX.DerpOfDuty.Enumerations;
@@ -11,8 +10,6 @@ using VELRALIX.DerpOfDuty.Enumerations;
 using VELRALIX.Utilities;
 
 using VELRALIX;
-using VELRALIX.GameUtilities;
-using VELRALIX.DerpOfDuty.Application.Screens;
 using VELRALIX.DerpOfDuty.Data;
 
 namespace VELRALIX.DerpOfDuty.Application.Entities

@@ -3,7 +3,6 @@ using System;
 using VELRALIX.DerpOfDuty.Application.Scripts;
 using VELRALIX.DerpOfDuty.Application.Containers;
 using VELRALIX.DerpOfDuty.Enumerations;
-using VELRALIX.GameUtilities;
 using VELRALIX.Utilities;
 using Microsoft.Xna.Framework;
 

@@ -3,11 +3,9 @@ using System.Linq;
 using VELRALIX.DerpOfDuty.Application.Entities;
 
 using VELRALIX;
-using VELRALIX.GameUtilities;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
@@ -15,7 +13,6 @@ using VELRALIX.DerpOfDuty.Application.Containers;
 using VELRALIX.DerpOfDuty.Application.Locator;
 using VELRALIX.DerpOfDuty.Data;
 using VELRALIX.DerpOfDuty.Enumerations;
-using VELRALIX.Utilities;
 using VELRALIX.DerpOfDuty.Application.Scripts;
 
 namespace VELRALIX.DerpOfDuty.Application.Entities

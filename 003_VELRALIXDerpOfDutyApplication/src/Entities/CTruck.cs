@@ -1,9 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using VELRALIX.DerpOfDuty.Enumerations;
 using VELRALIX.DerpOfDuty.Data.Xml;
-using VELRALIX.Utilities;
 
 namespace VELRALIX.DerpOfDuty.Application.Entities
 {

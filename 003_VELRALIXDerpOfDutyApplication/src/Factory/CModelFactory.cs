@@ -7,7 +7,6 @@ using VELRALIX.DerpOfDuty.Application.Entities;
 using VELRALIX.DerpOfDuty.Application.Locator;
 using VELRALIX.DerpOfDuty.Application.Scripts;
 using VELRALIX.DerpOfDuty.Data.Xml;
-using VELRALIX.DerpOfDuty.Enumerations;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 

@@ -8,7 +8,6 @@ using VELRALIX.DerpOfDuty.Views.Audio;
 using VELRALIX.DerpOfDuty.Services;
 using VELRALIX.DerpOfDuty.Views.Factory;
 using VELRALIX.DerpOfDuty.Enumerations;
-using VELRALIX.DerpOfDuty.Application.Model;
 using VELRALIX.DerpOfDuty.Application.Locator;
 using VELRALIX.DerpOfDuty.GSM.Gadgets;
 using VELRALIX.DerpOfDuty.GSM.Input;

@@ -4,11 +4,8 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using VELRALIX.DerpOfDuty.Models.Factory;
 using VELRALIX.DerpOfDuty.Views.Factory;
-using VELRALIX.DerpOfDuty.Enumerations;
 using VELRALIX.DerpOfDuty.Services;
-using VELRALIX.DerpOfDuty.Helpers;
 
 namespace VELRALIX.DerpOfDuty.GSM.Screens
 {

@@ -4,14 +4,9 @@ using Microsoft.Xna.Framework.Content;
 using VELRALIX.DerpOfDuty.GSM.Gadgets;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using VELRALIX.DerpOfDuty.Models.Factory;
 using VELRALIX.DerpOfDuty.Views.Factory;
-using VELRALIX.DerpOfDuty.Views.Effect;
 using VELRALIX.DerpOfDuty.Enumerations;
 using VELRALIX.DerpOfDuty.Services;
-using VELRALIX.DerpOfDuty.Helpers;
-using VELRALIX.DerpOfDuty.Utilities;
-using VELRALIX.DerpOfDuty.Views.Renderer;
 using VELRALIX.DerpOfDuty.Views.Audio;
 
 namespace VELRALIX.DerpOfDuty.GSM.Screens

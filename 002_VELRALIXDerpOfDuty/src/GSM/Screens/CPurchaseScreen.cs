@@ -14,7 +14,6 @@ using VELRALIX.DerpOfDuty.GSM;
 using VELRALIX.DerpOfDuty.GSM.Input;
 
 using VELRALIX.DerpOfDuty.Services;
-using VELRALIX.DerpOfDuty.Geometry;
 
 using VELRALIX.DerpOfDuty.Views;
 using VELRALIX.DerpOfDuty.Views.Factory;

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
@@ -11,14 +10,12 @@ using VELRALIX.DerpOfDuty.Enumerations;
 using VELRALIX.DerpOfDuty.GSM;
 using VELRALIX.DerpOfDuty.GSM.Input;
 
-using VELRALIX.DerpOfDuty.Geometry;
 using VELRALIX.DerpOfDuty.Services;
 
 using VELRALIX.DerpOfDuty.Views;
 using VELRALIX.DerpOfDuty.Views.Audio;
 using VELRALIX.DerpOfDuty.Views.Renderers;
 using VELRALIX.DerpOfDuty.Views.Factory;
-using VELRALIX.DerpOfDuty.Views.Visitors;
 
 
 using Rectangle = Microsoft.Xna.Framework.Rectangle;

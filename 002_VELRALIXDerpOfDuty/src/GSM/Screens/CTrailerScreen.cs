@@ -7,7 +7,6 @@ using VELRALIX.DerpOfDuty.GSM.Input;
 using VELRALIX.DerpOfDuty.Services;
 using VELRALIX.DerpOfDuty.Views.Audio;
 using VELRALIX.DerpOfDuty.Views.Factory;
-using VELRALIX.DerpOfDuty.Views.Primitives;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -18,7 +17,6 @@ using System.Text;
 using System.Collections.Generic;
 
 using StageType = VELRALIX.DerpOfDuty.Enumerations.StageTypeEnum;
-using VELRALIX.DerpOfDuty.Views.Primitives.Core;
 
 namespace VELRALIX.DerpOfDuty.GSM.Screens
 {

@@ -4,8 +4,6 @@ using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using VELRALIX.DerpOfDuty.Application.Containers;
-using VELRALIX.DerpOfDuty.Application.Entities.MetaData;
-using VELRALIX.DerpOfDuty.Application.IO;
 using VELRALIX.DerpOfDuty.Application.Locator;
 using VELRALIX.DerpOfDuty.Enumerations;
 using VELRALIX.DerpOfDuty.GSM.Input;

@@ -1,7 +1,6 @@
 using VELRALIX.DerpOfDuty.Application.Entities;
 using VELRALIX.DerpOfDuty.Application.Locator;
 using VELRALIX.DerpOfDuty.Application.Containers;
-using VELRALIX.DerpOfDuty.Application.Interfaces;
 
 using Microsoft.Xna.Framework;
 using VELRALIX.DerpOfDuty.GSM.Managers;

@@ -13,8 +13,6 @@ using VELRALIX.DerpOfDuty.Enumerations;
 using VELRALIX.DerpOfDuty.Services;
 using VELRALIX.DerpOfDuty.Application.Entities;
 using VELRALIX.DerpOfDuty.GSM.Managers;
-using VELRALIX.DerpOfDuty.Assets;
-using VELRALIX.DerpOfDuty.SpriteSheetManagement;
 using VELRALIX.Utilities;
 
 
