@@ -1308,12 +1308,12 @@ namespace VELRALIX.DerpOfDuty.Services
                         }
                         break;
 
-                    // The sound named EngineInLoop always loops at half volume. With three
+                    // The sound named Engine.In.Loop always loops at half volume. With three
                     // parameters they are name, volume percent and loop flag. Otherwise Param2 is
                     // the volume percent with no loop. Example: volume 80 becomes 0.8.
                     case ActionType.PLAY_SOUND_INSTANCE:
                     
-                        if (pCCommand.Param1 == "EngineInLoop")
+                        if (pCCommand.Param1 == "Engine.In.Loop")
                             CAudioRenderer.PlaySoundInstance(pCCommand.Param1, true, 0.5f);
                         else if(sParams.Length == 3)
                             CAudioRenderer.PlaySoundInstance(sParams[0], Boolean.Parse(sParams[2]), (Int32.Parse(sParams[1]) * .01f));
@@ -1325,7 +1325,7 @@ namespace VELRALIX.DerpOfDuty.Services
                     case ActionType.PLAY_SOUND_IN_LOOP:
 
                         if (sParams.Length == 1)
-                            CAudioRenderer.PlaySound(sParams[0]);
+                            CAudioRenderer.PlaySound(sParams[0], true, 1.0f);
                         else
                             throw new Exception("Error: Invalid Param Length with PlayOverSound");
                         pCCommand.SetComplete(true);
@@ -1359,7 +1359,7 @@ namespace VELRALIX.DerpOfDuty.Services
 
                     case ActionType.STOP_XNB_MUSIC:
 
-                        CAudioRenderer.StopWavMusic(pCCommand.Param1);
+                        CAudioRenderer.StopXactMusic();
                         pCCommand.SetComplete(true);
                         break;
 

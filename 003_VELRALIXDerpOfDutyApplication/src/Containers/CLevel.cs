@@ -490,7 +490,7 @@ namespace VELRALIX.DerpOfDuty.Application.Containers
             // here, so calling Initialize again makes it grow.
             pCBigHead = new CBigHead();
             pCBigHead.Reset();
-            m_pCBigHeadList.Add(new CBigHead());
+            m_pCBigHeadList.Add(pCBigHead);
 
             pCBigHead = new CBigHead();
             pCBigHead.Reset();

@@ -4,7 +4,7 @@ using VELRALIX.DerpOfDuty.Application.Locator;
 namespace VELRALIX.DerpOfDuty.Application.Entities
 {
     /// <summary>
-    /// Holds whether the mini-game succeeded; Reset currently clears nothing.
+    /// Holds whether the mini-game succeeded; Reset clears the last result.
     /// </summary>
     public class CMiniGame
     {
@@ -22,6 +22,7 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
       
         public void Reset()
         {
+            m_bIsSuccess = false;
         }
 
         #region properties

@@ -341,6 +341,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             Vector2 vecOrigin = new Vector2();
 
             CViewLocator.GetTrailerRenderer().Draw(spriteBatch, white80, m_pCStage, pGameTime);
+            this.DrawLed(spriteBatch);
 
             // Draw the buttons
             vecPosition.X = 128f;

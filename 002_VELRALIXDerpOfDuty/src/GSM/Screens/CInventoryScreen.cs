@@ -399,10 +399,9 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 pSourceRectangle = pCSpriteSheetFactory.GetTextureRectangle(pCItem.Actor.Image.SpriteSheet, pCItem.Actor.Image.FileName);
                 this.m_vecOrigin.X = pSourceRectangle.Width * 0.5f;
                 this.m_vecOrigin.Y = pSourceRectangle.Height * 0.5f;
-                // Scales the icon to fit an 81-pixel box. The division is in integers when the
-                // source sizes are ints, so a 200x100 image gives 0 rather than 0.405, and a 40x30
-                // image gives 2.
-                fScaleRadio = 81 / MathHelper.Max(pSourceRectangle.Width, pSourceRectangle.Height);
+                // Scales the icon so its longer side fits an 81-pixel box: a 200x100 image gives
+                // 0.405, and a 40x30 image gives 2.025.
+                fScaleRadio = 81f / MathHelper.Max(pSourceRectangle.Width, pSourceRectangle.Height);
                 pCSpriteBatch.Draw(
                     pTexture,
                     this.m_vecPosition,

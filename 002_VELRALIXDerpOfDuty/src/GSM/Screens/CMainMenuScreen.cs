@@ -126,9 +126,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         public override void LoadContent()
         {
             m_pCMoireExtraBold24SpriteFont = CFontFactory.GetInstance().GetGuiFont(this.ScreenManager.Game, GuiFonts.MoireExtraBold24SpriteFont);
-            // Both font fields are loaded from the 24-point font, so the act row and its spacing
-            // use that size despite the field name.
-            m_pCMoireExtraBold18SpriteFont = CFontFactory.GetInstance().GetGuiFont(this.ScreenManager.Game, GuiFonts.MoireExtraBold24SpriteFont);
+            m_pCMoireExtraBold18SpriteFont = CFontFactory.GetInstance().GetGuiFont(this.ScreenManager.Game, GuiFonts.MoireExtraBold18SpriteFont);
 
             CInputState.SetGamePadDeadZone(GamePadDeadZone.IndependentAxes);
 

@@ -277,7 +277,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
                                 if (pActor != null)
                                 {
-                                    if (CStringUtility.Left(pActor.Name, 10) == "Panel.Text")
+                                    if (CStringUtility.Left(pActor.Name, 9) == "Safe.Text")
                                     {
                                         m_pMouseColor = Color.Green;
                                     }
@@ -394,7 +394,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
                                     foreach (CActor pActor in m_pCStage.ActorList)
                                     {
-                                        if (CStringUtility.Left(pActor.Name, 10) == "Panel.Text")
+                                        if (CStringUtility.Left(pActor.Name, 9) == "Safe.Text")
                                         {
                                             pActor.Visible = false;
                                         }

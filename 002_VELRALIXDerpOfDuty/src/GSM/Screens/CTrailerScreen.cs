@@ -1053,7 +1053,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             {
                 // The white light flag draws a full-screen tint using the plain square from the
                 // GUI sheet.
-                pSpriteBatch.Draw(m_pGuiTexture, m_recScreen, m_recLightsOverlay, Color.Red);
+                pSpriteBatch.Draw(m_pGuiTexture, m_recScreen, m_recLightsOverlay, Color.White);
             }
 
             #endregion Overlay Lights
