@@ -134,7 +134,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             #region GamePad ThumbStick
 
             #region [ Left ]
-            if (pCInputState.CurrentGamePadStates[m_pPlayerIndex].ThumbSticks.Left.X < -0.4f)
+            if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].ThumbSticks.Left.X < -0.4f)
             {
                 // Scrolling moves 8 pixels per update with no delay, and while the left stick is
                 // tilted sideways none of the delayed branches below run.
@@ -149,7 +149,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     m_vecPosition.X = -m_pMapTexture.Width * 0.5f + pViewport.Width * 0.5f;
                 }
             }
-            else if (pCInputState.CurrentGamePadStates[m_pPlayerIndex].ThumbSticks.Left.X > 0.4f)
+            else if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].ThumbSticks.Left.X > 0.4f)
             {
                 m_vecPosition.X += 8;
 
@@ -161,11 +161,11 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             else if (m_tsDialogDelay >= TimeSpan.FromMilliseconds(100))
             {
                 #region [ Buttons ]
-                if (pCInputState.CurrentGamePadStates[m_pPlayerIndex].Buttons.LeftShoulder == ButtonState.Pressed)
+                if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].Buttons.LeftShoulder == ButtonState.Pressed)
                 {
                     m_tsDialogDelay = TimeSpan.Zero;
                 }
-                else if (pCInputState.CurrentGamePadStates[m_pPlayerIndex].Buttons.RightShoulder == ButtonState.Pressed)
+                else if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].Buttons.RightShoulder == ButtonState.Pressed)
                 {
                     m_tsDialogDelay = TimeSpan.Zero;
                 }
@@ -174,7 +174,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 #region [ Move Location ]
                 #region [ Right ]
 
-                else if (pCInputState.CurrentGamePadStates[m_pPlayerIndex].ThumbSticks.Right.X < -0.4f)
+                else if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].ThumbSticks.Right.X < -0.4f)
                 {
                     // Location X is stored relative to the map's horizontal centre, so it is
                     // clamped to plus or minus half the map width. Y is in screen pixels, clamped
@@ -190,7 +190,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
                     m_tsDialogDelay = TimeSpan.Zero;                    
                 }
-                else if (pCInputState.CurrentGamePadStates[m_pPlayerIndex].ThumbSticks.Right.X > 0.4f)
+                else if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].ThumbSticks.Right.X > 0.4f)
                 {
                     vecNewLocation = m_pCLocation.Position + new Vector2(m_iPixelSpeed, 0);
 
@@ -206,7 +206,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 #endregion
 
                 #region [ Down ]
-                else if (pCInputState.CurrentGamePadStates[m_pPlayerIndex].ThumbSticks.Right.Y < -0.4f)
+                else if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].ThumbSticks.Right.Y < -0.4f)
                 {
                     // Thumbstick Y is positive when pushed up, while screen Y grows downward, so a
                     // downward push adds to Y.
@@ -225,7 +225,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
                 #region [ Up ]
 
-                else if (pCInputState.CurrentGamePadStates[m_pPlayerIndex].ThumbSticks.Right.Y > 0.4f)
+                else if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].ThumbSticks.Right.Y > 0.4f)
                 {
                     vecNewLocation = m_pCLocation.Position + new Vector2(0, -m_iPixelSpeed);
 
@@ -242,11 +242,11 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 #endregion
 
                 #region [ Up/Down ]
-                else if (pCInputState.CurrentGamePadStates[m_pPlayerIndex].ThumbSticks.Left.Y < -0.4f)
+                else if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].ThumbSticks.Left.Y < -0.4f)
                 {
                     m_tsDialogDelay = TimeSpan.Zero;
                 }
-                else if (pCInputState.CurrentGamePadStates[m_pPlayerIndex].ThumbSticks.Left.Y > 0.4f)
+                else if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].ThumbSticks.Left.Y > 0.4f)
                 {
                     m_tsDialogDelay = TimeSpan.Zero;
                 }
@@ -263,11 +263,11 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             #region GamePad Buttons
 
             #region [ GamePad Buttons B ]
-            if (pCInputState.CurrentGamePadStates[m_pPlayerIndex].Buttons.B == ButtonState.Pressed)
+            if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].Buttons.B == ButtonState.Pressed)
             {
                 // Acts only on the press edge, where the button was released last frame, so
                 // holding B exits once rather than on every frame.
-                if (pCInputState.LastGamePadStates[m_pPlayerIndex].Buttons.B == ButtonState.Released)
+                if (pCInputState.LastGamePadStates[(int)m_pPlayerIndex].Buttons.B == ButtonState.Released)
                 {
                     ExitScreen();
                 }
@@ -277,9 +277,9 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
             #region [ GamePad Buttons A ]
             // A exits the same way as B, so the map can be dismissed with either button.
-            if (pCInputState.CurrentGamePadStates[m_pPlayerIndex].Buttons.A == ButtonState.Pressed)
+            if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].Buttons.A == ButtonState.Pressed)
             {
-                if (pCInputState.LastGamePadStates[m_pPlayerIndex].Buttons.A == ButtonState.Released)
+                if (pCInputState.LastGamePadStates[(int)m_pPlayerIndex].Buttons.A == ButtonState.Released)
                 {
                     ExitScreen();
                 }
@@ -340,8 +340,8 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
             // TransitionAlpha runs from 0 to 1, so the cast gives a byte of 0 or 1, and the map
             // alpha stays close to transparent during the transition.
-            Color bgColor = new Color(255, 255, 255, (byte)(int)this.TransitionAlpha);
-            Color pGreenAlpha = new Color(0, 255, 0, (byte)(int)this.TransitionAlpha);
+            Color bgColor = new Color(255, 255, 255, (int)this.TransitionAlpha);
+            Color pGreenAlpha = new Color(0, 255, 0, (int)this.TransitionAlpha);
             Color color = new Color();
 
             Texture2D pGuiTexture2D = CViewLocator.GetSpriteSheetFactory().GetTexture(SpriteSheetEnum.Gui);

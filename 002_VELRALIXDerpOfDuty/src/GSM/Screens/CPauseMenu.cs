@@ -65,7 +65,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         {
             // Ignored once the quit fade has started, so audio is not resumed and the screen not
             // exited halfway through the fade to black.
-            if (m_pPauseMenuStateEnum == PauseMenuStateEnum.Normal)
+            if (m_pPauseMenuStateEnum == PauseMenuStateEnum.Processing)
             {
                 CAudioRenderer.ResumeVoiceOver();
                 CAudioRenderer.PauseSounds(false);
@@ -77,7 +77,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         {
             // Only starts the fade once, so repeated selections cannot restart it or leave the
             // Exiting state.
-            if (m_pPauseMenuStateEnum == PauseMenuStateEnum.Normal)
+            if (m_pPauseMenuStateEnum == PauseMenuStateEnum.Processing)
             {
                 m_pPauseMenuStateEnum = PauseMenuStateEnum.FadingToBlack;
             }

@@ -123,7 +123,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         {
             // Get Level
             CLevel pCLevel = CModelLocator.GetLevel();
-            CActorPlayer pPlayer = pCLevel.GetPlayer();
+            CPlayer pPlayer = pCLevel.GetPlayer();
 
             // Is Popup is true
             IsPopup = true;
@@ -182,7 +182,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         public override void HandleInput(CInputState pCInputState)
         {
             CLevel pCLevel = CModelLocator.GetLevel();
-            CActorPlayer pPlayer = pCLevel.GetPlayer();
+            CPlayer pPlayer = pCLevel.GetPlayer();
             PlayerIndex pPlayerIndex = CServiceLocator.GetPlayerIndex();
 
             if (pCInputState.PauseGame(pPlayerIndex))
@@ -282,7 +282,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         {
             // Get Current Level
             CLevel pCLevel = CModelLocator.GetLevel();
-            CActorPlayer pPlayer = pCLevel.GetPlayer();
+            CPlayer pPlayer = pCLevel.GetPlayer();
 
             base.Update(pGameTime, otherScreenHasFocus, coveredByOtherScreen);
 
@@ -613,7 +613,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
             // Get Current Level
             CLevel pCLevel = CModelLocator.GetLevel();
-            CActorPlayer pPlayer = pCLevel.GetPlayer();
+            CPlayer pPlayer = pCLevel.GetPlayer();
 
             // Draw Trailer
             CViewLocator.GetTrailerRenderer().Draw(pSpriteBatch, tintColor, m_pCStage, pGameTime);

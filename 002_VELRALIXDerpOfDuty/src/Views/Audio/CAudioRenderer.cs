@@ -22,7 +22,7 @@ namespace VELRALIX.DerpOfDuty.Views.Audio
 
         private CAudioComponent m_pCAudioComponent  = null;
 
-        private AudioCategory m_pMusicAudioCategory = null;
+        private AudioCategory m_pMusicAudioCategory;
         private StringBuilder m_sbMusicTrackPlaying = new StringBuilder(100);
 
         private Cue m_pMusicCue = null;
