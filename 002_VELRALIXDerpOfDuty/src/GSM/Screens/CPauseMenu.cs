@@ -73,6 +73,14 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             }
         }
 
+        /// <summary>
+        /// B leaves the pause menu the way Resume does, so the paused audio is restored.
+        /// </summary>
+        protected override void OnCancel()
+        {
+            ResumeMenuEntrySelected(this, EventArgs.Empty);
+        }
+
         void QuitGameMenuEntrySelected(object sender, EventArgs e)
         {
             // Only starts the fade once, so repeated selections cannot restart it or leave the
