@@ -173,6 +173,9 @@ namespace VELRALIX.DerpOfDuty.Views.ParticleSystem
 		{
 			SpriteBatch pSpriteBatch = m_pCScreenManager.SpriteBatch;
 
+			// The game draws every component inside its own Begin of this batch: the screens
+			// queued so far are flushed first, and the batch is begun again as the game left it.
+			pSpriteBatch.End();
 			pSpriteBatch.Begin(SpriteSortMode.Deferred, blendState);
 
 			foreach (CParticle p in m_pCParticleArray)
@@ -188,6 +191,7 @@ namespace VELRALIX.DerpOfDuty.Views.ParticleSystem
 			}
 
 			pSpriteBatch.End();
+			pSpriteBatch.Begin();
 
 			base.Draw(pGameTime);
 		}
