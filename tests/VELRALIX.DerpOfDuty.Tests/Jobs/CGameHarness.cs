@@ -1,0 +1,256 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using VELRALIX.DerpOfDuty.GSM.Managers;
+using VELRALIX.DerpOfDuty.GSM.Screens;
+
+namespace VELRALIX.DerpOfDuty.Tests.Jobs
+{
+	/// <summary>
+	/// The one game of the test process, built and run as Program runs it, on a thread of its own.
+	/// The harness is a component of that game: between frames it runs the steps that tests queue,
+	/// each a condition tried once a frame until it holds. Buttons go through CTestPad.
+	/// </summary>
+	internal sealed class CGameHarness : DrawableGameComponent
+	{
+		#region Fields
+		private static CGameHarness m_pCGameHarness;
+		private static Thread m_pThread;
+		private readonly Queue<(Func<bool> pStep, TaskCompletionSource<bool> pDone)> m_pStepQueue = new Queue<(Func<bool>, TaskCompletionSource<bool>)>();
+		private readonly DerpOfDuty m_pGame;
+		private Exception m_pCrashException;
+		private volatile int m_iDrawCount;
+		#endregion
+
+		private CGameHarness(DerpOfDuty pGame) : base(pGame)
+		{
+			m_pGame = pGame;
+		}
+
+		/// <summary>
+		/// Starts the game on first use; every test shares it, as a player keeps one game running.
+		/// </summary>
+		public static CGameHarness Get()
+		{
+			lock (typeof(CGameHarness))
+			{
+				if (m_pCGameHarness == null)
+				{
+					ManualResetEventSlim pReady = new ManualResetEventSlim();
+					m_pThread = new Thread(() =>
+					{
+						DerpOfDuty pGame = new DerpOfDuty(new string[0]);
+						m_pCGameHarness = new CGameHarness(pGame);
+						pGame.Components.Add(m_pCGameHarness);
+						pReady.Set();
+						pGame.Run();
+					}) { IsBackground = true };
+					m_pThread.Start();
+					pReady.Wait();
+					// The start screen takes Start once its loading steps are done.
+					m_pCGameHarness.Until(() => m_pCGameHarness.Top is CStartScreen pStart && (StartScreenEnum)Field(pStart, "m_pStartScreenEnum") == StartScreenEnum.Processing, 60);
+				}
+				return m_pCGameHarness;
+			}
+		}
+
+		public override void Initialize()
+		{
+			base.Initialize();
+			CTestPad.Attach();
+		}
+
+		#region Steps
+		public override void Update(GameTime pGameTime)
+		{
+			Exception pCrashException = m_pCrashException;
+			if (pCrashException != null)
+			{
+				m_pCrashException = null;
+				throw pCrashException;
+			}
+			lock (m_pStepQueue)
+			{
+				if (m_pStepQueue.Count == 0)
+					return;
+				var pEntry = m_pStepQueue.Peek();
+				try
+				{
+					if (!pEntry.pStep())
+						return;
+					m_pStepQueue.Dequeue();
+					pEntry.pDone.SetResult(true);
+				}
+				catch (Exception pException)
+				{
+					m_pStepQueue.Dequeue();
+					pEntry.pDone.SetException(pException);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Waits until the condition, tried on the game's thread once a frame, holds.
+		/// </summary>
+		public void Until(Func<bool> pCondition, double fSeconds = 20)
+		{
+			TaskCompletionSource<bool> pDone = new TaskCompletionSource<bool>();
+			lock (m_pStepQueue)
+			{
+				m_pStepQueue.Enqueue((pCondition, pDone));
+			}
+			if (!pDone.Task.Wait(TimeSpan.FromSeconds(fSeconds)))
+			{
+				lock (m_pStepQueue)
+				{
+					m_pStepQueue.Clear();
+				}
+				throw new TimeoutException("Not reached in " + fSeconds + " s; screens: " + string.Join(", ", Screens.Select(p => p.GetType().Name + " " + p.ScreenState + (p.IsExiting ? " exiting" : ""))));
+			}
+		}
+
+		public void Do(Action pAction)
+		{
+			Until(() => { pAction(); return true; });
+		}
+
+		public T Get<T>(Func<T> pFunction)
+		{
+			T pValue = default(T);
+			Until(() => { pValue = pFunction(); return true; });
+			return pValue;
+		}
+
+		/// <summary>
+		/// One Draw per Tick: a slow Tick runs several Updates but reads the pad once, so frames
+		/// are counted here.
+		/// </summary>
+		public override void Draw(GameTime pGameTime)
+		{
+			m_iDrawCount++;
+		}
+
+		public void Frames(int iCount)
+		{
+			int iEnd = m_iDrawCount + iCount;
+			Until(() => m_iDrawCount >= iEnd);
+		}
+
+		/// <summary>
+		/// Holds the button for a few frames and lets go, so IsNewButtonPress sees one press.
+		/// </summary>
+		public void Press(Buttons eButton)
+		{
+			CTestPad.SetButton(eButton, true);
+			Frames(4);
+			CTestPad.SetButton(eButton, false);
+			Frames(4);
+		}
+
+		/// <summary>
+		/// Throws the exception out of this component's Update, inside the game's own Update, and
+		/// waits for the game to take it as a crash.
+		/// </summary>
+		public void Crash(Exception pException)
+		{
+			m_pCrashException = pException;
+			for (int iWait = 0; iWait < 200 && !(bool)Field(m_pGame, "m_bCrashOccuried"); iWait++)
+				Thread.Sleep(50);
+		}
+
+		/// <summary>
+		/// The crash state is final in the game; the tests that come after it clear it.
+		/// </summary>
+		public void Recover()
+		{
+			typeof(DerpOfDuty).GetField("m_bCrashOccuried", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(m_pGame, false);
+		}
+
+		public bool IsRunning
+		{
+			get { return m_pThread.IsAlive; }
+		}
+
+		public bool WaitForExit(double fSeconds)
+		{
+			return m_pThread.Join(TimeSpan.FromSeconds(fSeconds));
+		}
+		#endregion
+
+		#region Screens
+		public DerpOfDuty Game
+		{
+			get { return m_pGame; }
+		}
+
+		public CScreenManager ScreenManager
+		{
+			get { return m_pGame.Components.OfType<CScreenManager>().Single(); }
+		}
+
+		public IGameScreen[] Screens
+		{
+			get { return ScreenManager.GetScreens(); }
+		}
+
+		/// <summary>
+		/// The topmost screen that is not on its way out.
+		/// </summary>
+		public IGameScreen Top
+		{
+			get { return Screens.LastOrDefault(p => !p.IsExiting); }
+		}
+
+		/// <summary>
+		/// Waits until a screen of the type is on top and done with its transition.
+		/// </summary>
+		public T WaitFor<T>(double fSeconds = 20) where T : IGameScreen
+		{
+			Until(() => Top is T && Top.ScreenState == ScreenState.Active, fSeconds);
+			return (T)Get(() => Top);
+		}
+
+		/// <summary>
+		/// Back to the main menu the way the pause menu's Quit goes, or with Start on the start
+		/// screen the first time.
+		/// </summary>
+		public CMainMenuScreen ToMainMenu()
+		{
+			if (Get(() => Screens.Any(p => p is CMainMenuScreen)))
+				Do(() => ScreenManager.ExitToMainMenu());
+			else
+				Press(Buttons.Start);
+			return WaitFor<CMainMenuScreen>();
+		}
+
+		/// <summary>
+		/// Moves the menu's highlight to the entry with the D-pad and presses A.
+		/// </summary>
+		public void Choose(IGameScreen pMenu, int iEntry)
+		{
+			int iSelected;
+			while ((iSelected = Get(() => (int)Field(pMenu, "m_iSelectedEntry"))) != iEntry)
+				Press(iSelected < iEntry ? Buttons.DPadDown : Buttons.DPadUp);
+			Press(Buttons.A);
+		}
+
+		/// <summary>
+		/// Reads a private field of the game or of a screen, for state the code keeps to itself.
+		/// </summary>
+		public static object Field(object pObject, string sName)
+		{
+			for (Type pType = pObject.GetType(); ; pType = pType.BaseType)
+			{
+				FieldInfo pField = pType.GetField(sName, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				if (pField != null)
+					return pField.GetValue(pObject);
+			}
+		}
+		#endregion
+	}
+}
