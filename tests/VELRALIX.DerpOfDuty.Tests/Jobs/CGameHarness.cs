@@ -183,7 +183,7 @@ namespace VELRALIX.DerpOfDuty.Tests.Jobs
 		#endregion
 
 		#region Screens
-		public DerpOfDuty Game
+		public new DerpOfDuty Game
 		{
 			get { return m_pGame; }
 		}
