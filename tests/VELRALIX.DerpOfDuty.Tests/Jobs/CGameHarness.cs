@@ -252,5 +252,57 @@ namespace VELRALIX.DerpOfDuty.Tests.Jobs
 			}
 		}
 		#endregion
+
+		#region Stick
+		/// <summary>
+		/// Holds the left stick until the condition, tried once a frame, holds, and centres it in
+		/// that frame, so the game reads at most one more step.
+		/// </summary>
+		public void Stick(float fX, float fY, Func<bool> pCondition, double fSeconds = 20)
+		{
+			Do(() => CTestPad.SetLeftStick(fX, fY));
+			try
+			{
+				Until(() => { if (!pCondition()) return false; CTestPad.SetLeftStick(0, 0); return true; }, fSeconds);
+			}
+			finally
+			{
+				CTestPad.SetLeftStick(0, 0);
+			}
+			Frames(2);
+		}
+
+		/// <summary>
+		/// Steers the cursor of a stage or mini-game (its m_vecMousePosition) onto the point, one
+		/// axis after the other; it stops within a step or two (8 px each) of it.
+		/// </summary>
+		public void PointAt(IGameScreen pScreen, Vector2 vecTarget)
+		{
+			Func<Vector2> pOffset = () => vecTarget - (Vector2)Field(pScreen, "m_vecMousePosition");
+			Vector2 vecOffset = Get(pOffset);
+			if (Math.Abs(vecOffset.X) > 8)
+				Stick(Math.Sign(vecOffset.X), 0, () => pOffset().X * Math.Sign(vecOffset.X) <= 4);
+			if (Math.Abs(vecOffset.Y) > 8)
+				Stick(0, -Math.Sign(vecOffset.Y), () => pOffset().Y * Math.Sign(vecOffset.Y) <= 4);
+		}
+
+		/// <summary>
+		/// Holds the button until the condition holds, for effects that last only a few frames
+		/// (a short sound), then lets go.
+		/// </summary>
+		public void Hold(Buttons eButton, Func<bool> pCondition)
+		{
+			Do(() => CTestPad.SetButton(eButton, true));
+			try
+			{
+				Until(pCondition);
+			}
+			finally
+			{
+				CTestPad.SetButton(eButton, false);
+			}
+			Frames(4);
+		}
+		#endregion
 	}
 }
