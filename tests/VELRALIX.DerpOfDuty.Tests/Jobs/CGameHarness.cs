@@ -13,8 +13,8 @@ namespace VELRALIX.DerpOfDuty.Tests.Jobs
 {
 	/// <summary>
 	/// The one game of the test process, built and run as Program runs it, on a thread of its own.
-	/// The harness is a component of that game: between frames it runs the steps that tests queue,
-	/// each a condition tried once a frame until it holds. Buttons go through CTestPad.
+	/// The harness is a component of that game: between Updates it runs the steps that tests queue,
+	/// each a condition tried once an Update until it holds. Buttons go through CTestPad.
 	/// </summary>
 	internal sealed class CGameHarness : DrawableGameComponent
 	{
@@ -95,7 +95,7 @@ namespace VELRALIX.DerpOfDuty.Tests.Jobs
 		}
 
 		/// <summary>
-		/// Waits until the condition, tried on the game's thread once a frame, holds.
+		/// Waits until the condition, tried on the game's thread once an Update, holds.
 		/// </summary>
 		public void Until(Func<bool> pCondition, double fSeconds = 20)
 		{
@@ -255,15 +255,15 @@ namespace VELRALIX.DerpOfDuty.Tests.Jobs
 
 		#region Stick
 		/// <summary>
-		/// Holds the left stick until the condition, tried once a frame, holds, and centres it in
-		/// that frame, so the game reads at most one more step.
+		/// Holds the left stick until the condition, tried once an Update, holds, and centres it
+		/// there, so the next Update, in the same Tick or not, reads no further step. One step
+		/// pushes and lets go, so no Update runs between them unwatched.
 		/// </summary>
 		public void Stick(float fX, float fY, Func<bool> pCondition, double fSeconds = 20)
 		{
-			Do(() => CTestPad.SetLeftStick(fX, fY));
 			try
 			{
-				Until(() => { if (!pCondition()) return false; CTestPad.SetLeftStick(0, 0); return true; }, fSeconds);
+				Until(() => { bool bHolds = pCondition(); CTestPad.SetLeftStick(bHolds ? 0 : fX, bHolds ? 0 : fY); return bHolds; }, fSeconds);
 			}
 			finally
 			{
@@ -274,7 +274,7 @@ namespace VELRALIX.DerpOfDuty.Tests.Jobs
 
 		/// <summary>
 		/// Steers the cursor of a stage or mini-game (its m_vecMousePosition) onto the point, one
-		/// axis after the other; it stops within a step or two (8 px each) of it.
+		/// axis after the other; it stops within half a step (4 px) of it.
 		/// </summary>
 		public void PointAt(IGameScreen pScreen, Vector2 vecTarget)
 		{
@@ -288,14 +288,13 @@ namespace VELRALIX.DerpOfDuty.Tests.Jobs
 
 		/// <summary>
 		/// Holds the button until the condition holds, for effects that last only a few frames
-		/// (a short sound), then lets go.
+		/// (a short sound), then lets go; the same step presses it and watches.
 		/// </summary>
 		public void Hold(Buttons eButton, Func<bool> pCondition)
 		{
-			Do(() => CTestPad.SetButton(eButton, true));
 			try
 			{
-				Until(pCondition);
+				Until(() => { CTestPad.SetButton(eButton, true); return pCondition(); });
 			}
 			finally
 			{

@@ -7,6 +7,9 @@ namespace VELRALIX.DerpOfDuty.Tests.Jobs
 	/// <summary>
 	/// An Xbox 360 pad attached to the game's own SDL as a virtual game controller, so the game
 	/// reads it through GamePad.GetState as it reads a real pad. Tests set its buttons and stick.
+	/// SDL takes a virtual pad's new values only in its joystick update, which the game's loop
+	/// runs once a Tick, however many Updates that Tick runs; each change here runs that update
+	/// itself, so the game's next Update reads it.
 	/// </summary>
 	internal static class CTestPad
 	{
@@ -28,6 +31,7 @@ namespace VELRALIX.DerpOfDuty.Tests.Jobs
 		[DllImport(c_sSdl)] private static extern IntPtr SDL_JoystickOpen(int iIndex);
 		[DllImport(c_sSdl)] private static extern int SDL_JoystickSetVirtualButton(IntPtr pJoystick, int iButton, byte iValue);
 		[DllImport(c_sSdl)] private static extern int SDL_JoystickSetVirtualAxis(IntPtr pJoystick, int iAxis, short iValue);
+		[DllImport(c_sSdl)] private static extern void SDL_JoystickUpdate();
 
 		/// <summary>
 		/// Called on the game's thread once MonoGame has started SDL (RTLD_NOW | RTLD_NOLOAD finds
@@ -71,6 +75,7 @@ namespace VELRALIX.DerpOfDuty.Tests.Jobs
 		public static void SetButton(Buttons eButton, bool bDown)
 		{
 			SDL_JoystickSetVirtualButton(m_pJoystick, SdlButton(eButton), (byte)(bDown ? 1 : 0));
+			SDL_JoystickUpdate();
 		}
 
 		/// <summary>
@@ -80,6 +85,7 @@ namespace VELRALIX.DerpOfDuty.Tests.Jobs
 		{
 			SDL_JoystickSetVirtualAxis(m_pJoystick, 0, (short)(fX * 32767));
 			SDL_JoystickSetVirtualAxis(m_pJoystick, 1, (short)(-fY * 32767));
+			SDL_JoystickUpdate();
 		}
 	}
 }
