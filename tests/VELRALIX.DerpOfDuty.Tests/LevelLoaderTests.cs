@@ -105,6 +105,17 @@ namespace VELRALIX.DerpOfDuty.Tests
 			Assert.Throws<Exception>(() => Load(501));
 		}
 
+		// A cloned actor keeps both its images: the one the stage draws and the one the inventory
+		// shows.
+		[Fact]
+		public void CloneKeepsBothImages()
+		{
+			CActor pCActor = new CActor() { Image = new CImage(), InventoryImage = new CImage() };
+			CActor pCClone = pCActor.Clone(pCActor);
+			Assert.Same(pCActor.Image, pCClone.Image);
+			Assert.Same(pCActor.InventoryImage, pCClone.InventoryImage);
+		}
+
 		// Both big heads of a loaded level start where CBigHead.Reset puts them, off screen.
 		[Fact]
 		public void LoadPutsBothBigHeadsAtResetPlace()

@@ -446,8 +446,8 @@ namespace VELRALIX.DerpOfDuty.Application.Factory
         public void LoadLevel(Game pGame, string sFileName)
         {
             Vector2 vecPosition = new Vector2();
-            // A new ContentManager is created on every load and is never unloaded or disposed
-            // here, so assets it loaded stay cached with it.
+            // A new ContentManager is created on every load and disposed once the level is
+            // built, so the loaded data is not kept cached with it.
             ContentManager pCContentManager = new ContentManager(pGame.Services, "Content");
 
             // The shared builder is cleared before use, so text from an earlier load is not
@@ -785,6 +785,7 @@ namespace VELRALIX.DerpOfDuty.Application.Factory
                 // Initialize.
                 pCLevel.Initialize();
             }
+            pCContentManager.Dispose();
         }
 
 
