@@ -214,9 +214,9 @@ namespace VELRALIX.DerpOfDuty
 			string sReturn = string.Empty;
 			foreach (string wordd in text.Split(' '))
 			{
-				// When the very first word already overflows, an empty line is emitted first,
-				// because sLine is still empty at that point.
-				if (m_pConsoleSpriteFont.MeasureString(sLine + wordd).Length() > iWidth)
+				// A line is only broken once it holds a word, so an overflowing first word
+				// stays on the first line.
+				if (sLine.Length > 0 && m_pConsoleSpriteFont.MeasureString(sLine + wordd).X > iWidth)
 				{
 					sReturn = sReturn + sLine + '\n';
 					sLine = string.Empty;

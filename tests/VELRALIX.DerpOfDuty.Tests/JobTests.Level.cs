@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -12,6 +13,7 @@ using VELRALIX.DerpOfDuty.Application.Scripts;
 using VELRALIX.DerpOfDuty.Enumerations;
 using VELRALIX.DerpOfDuty.GSM.Screens;
 using VELRALIX.DerpOfDuty.Tests.Jobs;
+using VELRALIX.DerpOfDuty.Services;
 using VELRALIX.DerpOfDuty.Views.Audio;
 
 namespace VELRALIX.DerpOfDuty.Tests
@@ -35,9 +37,45 @@ namespace VELRALIX.DerpOfDuty.Tests
 			Assert.IsType<CTrailerParkScreen>(m_pGame.Get(() => m_pGame.Top));
 			// Back over the start to the shop, which A enters.
 			WalkTo(1, 21);
+			m_pGame.Until(() => CAudioRenderer.IsMusicPlaying("Episode.3.Map.Music"));
+			Cue pMapCue = m_pGame.Get(() => (Cue)CGameHarness.Field(CAudioRenderer.GetInstance, "m_pMusicCue"));
 			m_pGame.Press(Buttons.A);
 			m_pGame.WaitFor<CTrailerScreen>();
 			Assert.True(m_pGame.Get(() => Level.InTrailer));
+			// The stage's music takes the place of the map's, whose cue is stopped and let go.
+			m_pGame.Until(() => CAudioRenderer.IsMusicPlaying("Episode.3.Stage.Music"));
+			Assert.True(m_pGame.Get(() => !pMapCue.IsPlaying && pMapCue.IsDisposed));
+			// An actor drawn with a random alpha fades: its tint's alpha is scaled with its colour.
+			m_pGame.Do(() => Level.FindActor(1001).RandomAlpha = true);
+			Func<Color> pTint = () => (Color)CGameHarness.Field(CViewLocator.GetTrailerRenderer(), "m_pRandomAlphaColor");
+			m_pGame.Until(() => pTint().R > 0);
+			Color pColor = m_pGame.Get(pTint);
+			Assert.Equal(pColor.R, pColor.A);
+		}
+
+		[Fact]
+		public void ClerksAnswerThatTakesThePlayerIntoAStageLeavesWithHimForTheMap()
+		{
+			CTrailerScreen pStage = EnterShop();
+			// "Nothing." on the topic "Work" takes him into the shop's stage once more, and waits
+			// until he is out of the trailer.
+			m_pGame.Do(() => Level.GetConversation(20002).GetLineByOid(1).AnswerList[3].CommandList.AddRange(new[]
+			{
+				new CCommand() { Action = ActionType.ENTER_TO_TRAILER_PARK, Param1 = "21" },
+				new CCommand() { Action = ActionType.IF_NOT_IN_TRAILER }
+			}));
+			Click(pStage, 1001);
+			WaitState(pStage, StageStateEnum.WaitingForConversationInput);
+			m_pGame.Press(Buttons.DPadDown);
+			m_pGame.Press(Buttons.A);
+			Answer(pStage, 4);
+			m_pGame.Until(() => m_pGame.Top is CTrailerScreen && m_pGame.Top != pStage && m_pGame.Top.ScreenState == ScreenState.Active);
+			CTrailerScreen pInner = m_pGame.Get(() => (CTrailerScreen)m_pGame.Top);
+			Answer(pInner);
+			WaitState(pInner, StageStateEnum.WaitingForMouseInput);
+			m_pGame.Press(Buttons.B);
+			m_pGame.WaitFor<CTrailerParkScreen>();
+			Assert.False(m_pGame.Get(() => Level.InTrailer));
 		}
 
 		[Fact]

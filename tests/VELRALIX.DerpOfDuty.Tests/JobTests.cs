@@ -1,10 +1,13 @@
 using System;
 using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 using VELRALIX.DerpOfDuty.GSM.Screens;
 using VELRALIX.DerpOfDuty.Tests.Jobs;
+using VELRALIX.DerpOfDuty.Views.Factory;
 using VELRALIX.DerpOfDuty.Views.Audio;
 
 namespace VELRALIX.DerpOfDuty.Tests
@@ -72,6 +75,31 @@ namespace VELRALIX.DerpOfDuty.Tests
 		{
 			m_pGame.Choose(m_pGame.ToMainMenu(), 0);
 			m_pGame.WaitFor<CTrailerParkScreen>(30);
+		}
+
+		[Fact]
+		public void LinearDodgeAddsTheSpriteToWhatLiesUnderIt()
+		{
+			Color pResult = m_pGame.Get(() =>
+			{
+				GraphicsDevice pDevice = m_pGame.GraphicsDevice;
+				using (RenderTarget2D pTarget = new RenderTarget2D(pDevice, 1, 1))
+				using (Texture2D pPixel = new Texture2D(pDevice, 1, 1))
+				using (SpriteBatch pSpriteBatch = new SpriteBatch(pDevice))
+				{
+					pPixel.SetData(new[] { Color.White });
+					pDevice.SetRenderTarget(pTarget);
+					pDevice.Clear(new Color(100, 0, 0));
+					pSpriteBatch.Begin(SpriteSortMode.Deferred, CPhotoShopBlendState.LinearDodge);
+					pSpriteBatch.Draw(pPixel, Vector2.Zero, new Color(0, 100, 0));
+					pSpriteBatch.End();
+					pDevice.SetRenderTarget(null);
+					Color[] pData = new Color[1];
+					pTarget.GetData(pData);
+					return pData[0];
+				}
+			});
+			Assert.Equal(new Color(100, 100, 0), pResult);
 		}
 
 		[Fact]

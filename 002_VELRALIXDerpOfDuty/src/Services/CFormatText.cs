@@ -47,8 +47,8 @@ namespace VELRALIX.DerpOfDuty.Services
             foreach (string sWord in sWords)
             {
                 // A word wider than iWidth is still placed whole on its own line. The first word
-                // can also trigger a break, which starts the output with a newline.
-                if (iY + pSpriteFont.MeasureString(sWord).X > iWidth)
+                // never breaks, so the output does not start with a newline.
+                if (iY > 0 && iY + pSpriteFont.MeasureString(sWord).X > iWidth)
                 {
                     m_sbText.Append('\n');
                     m_sbText.Append(sWord);

@@ -443,9 +443,9 @@ namespace VELRALIX.DerpOfDuty.Services
                     // it. Matching lock and unlock commands therefore have to be paired.
                     case ActionType.LOCK_LOCATION:
 
-                        isSuccess = false;
                         for (iCounter = 0; iCounter < sParams.Length; iCounter++)
                         {
+                            isSuccess = false;
                             foreach (CMap pCItemMap in pCLevel.MapList)
                             {
                                 pCLocation = pCItemMap.FindLocationByOID(Int32.Parse(sParams[iCounter]));
@@ -463,9 +463,9 @@ namespace VELRALIX.DerpOfDuty.Services
 
                     case ActionType.UNLOCK_LOCATION:
 
-                        isSuccess = false;
                         for (iCounter = 0; iCounter < sParams.Length; iCounter++)
                         {
+                            isSuccess = false;
                             foreach (CMap pCItemMap in pCLevel.MapList)
                             {
                                 pCLocation = pCItemMap.FindLocationByOID(Int32.Parse(sParams[iCounter]));

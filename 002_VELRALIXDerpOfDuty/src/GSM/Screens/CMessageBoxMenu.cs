@@ -131,7 +131,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             SpriteFont  pSpriteFont  = ScreenManager.Font;
 
             Color color    = new Color(255f, 255f, 255f, TransitionAlpha);
-            Color colorBox = new Color(130f, 216f, 236f, TransitionAlpha);
+            Color colorBox = new Color(130 / 255f, 216 / 255f, 236 / 255f, TransitionAlpha);
 
             //
             //  Darken down any other screens that were drawn beneath the popup.
@@ -189,7 +189,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             //
             //  Inialize Colors.
             //
-            Color cFocusTextColor   = new Color(130f, 216f, 236f, TransitionAlpha);
+            Color cFocusTextColor   = new Color(130 / 255f, 216 / 255f, 236 / 255f, TransitionAlpha);
             Color cShadowColor      = new Color(000f, 000f, 000f, TransitionAlpha);
             Color cButtonColor      = new Color(255f, 255f, 255f, TransitionAlpha);
 

@@ -79,7 +79,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             // Draws a 1280x720 region with its center as the origin, so the logo stays centered on
             // the viewport at every scale.
             pSpriteBatch.Draw(m_pLogoTexture, vecViewportSize, new Rectangle(0, 0, 1280, 720),
-                Color.White, m_fAngle, new Vector2(640, 360), m_fScale, SpriteEffects.None, 0f);
+                pColor, m_fAngle, new Vector2(640, 360), m_fScale, SpriteEffects.None, 0f);
         }
 
         ContentManager m_pContentManager;

@@ -130,6 +130,8 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             // Drops the renderer registered in LoadingMisc, which was built on this screen's
             // content manager.
             CViewLocator.UnregisterTrailerRenderer();
+            m_pContentManager.Unload();
+            m_pContentManager = null;
 
             base.UnloadContent();
 

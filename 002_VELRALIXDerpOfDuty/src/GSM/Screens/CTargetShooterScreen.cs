@@ -651,7 +651,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             // DISPLAY TIME
             m_sbText.Length = 0;
             m_sbText.Append("TIME REMAINING: ");
-            m_sbText.Append((int)m_tsMiniGameTimer.Seconds);
+            m_sbText.Append((int)m_tsMiniGameTimer.TotalSeconds);
 
             // Text is right-aligned with a 128 px margin from the 1280 px width. The length is
             // measured each frame because it changes with the number.

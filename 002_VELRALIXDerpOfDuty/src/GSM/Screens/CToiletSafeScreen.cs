@@ -222,10 +222,10 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 				}
 			}
 
-			else if (pCInputState.IsMenuCancel(playerIndex))
+			else if (pCInputState.IsMenuCancel(playerIndex) && m_pToiletSafeStateEnum != ToiletSafeStateEnum.TurnLightsOff && m_pToiletSafeStateEnum != ToiletSafeStateEnum.Exiting)
 			{
 				// Cancelling ends the game as a failure but still fades the lights down before
-				// exiting.
+				// exiting. Once the lights fade, the result stands.
 				m_pCMiniGame.IsSuccess = false;
 				m_pToiletSafeStateEnum = ToiletSafeStateEnum.TurnLightsOff;
 			}

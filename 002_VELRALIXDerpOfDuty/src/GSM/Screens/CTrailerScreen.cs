@@ -164,6 +164,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         {
             // Any rumble started by scripts is turned off when the screen unloads.
             CInputState.SetVibration(CServiceLocator.GetPlayerIndex(), 0f, 0f);
+            m_pContentManager.Unload();
         }
 
         public override void HandleInput(CInputState pCInputState)
@@ -972,10 +973,11 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         {
                             #region Leaving this Trailer
 
-                            // Whether to leave for the map is taken from the stage captured on
+                            // A command that took the player out of the trailer leaves for the
+                            // map. Otherwise whether to leave is taken from the stage captured on
                             // exit, not the current one, so a stage change made by an exit command
                             // does not alter that choice.
-                            if (m_pCExitFromStage.ExitToMap)
+                            if (pCLevel.InTrailer == false || m_pCExitFromStage.ExitToMap)
                             {
                                 pCLevel.InTrailer = false;
                                 ExitScreen();

@@ -336,10 +336,9 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                             for (int i = 0; i < m_iLevel; i++)
                             {
                                 // The whole sequence is drawn afresh each round rather than
-                                // extended. Adding 0.5 before the cast rounds to the nearest id,
-                                // which stays within 151–155 as long as RandomBetween stays within
-                                // its bounds.
-                                iValue = (int)(CRandonUtility.RandomBetween(151, 155) + 0.5f);
+                                // extended. The cast truncates, so each id from 151 to 155 is as
+                                // likely as the others.
+                                iValue = (int)CRandonUtility.RandomBetween(151, 155.999f);
 
                                 m_iButtonPressList.Add(iValue);
                             }

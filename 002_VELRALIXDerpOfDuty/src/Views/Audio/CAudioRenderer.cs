@@ -152,9 +152,13 @@ namespace VELRALIX.DerpOfDuty.Views.Audio
 
         public static void CleanUpVoiceOverFiles()
         {
-            // Content is unloaded only when no voice-over instance is held. PlayVoiceOver leaves
-            // the field set after playback and StopVoiceOver never clears it, so after the first
-            // voice-over this call never unloads anything.
+            // A voice-over that has stopped is released first, so its content is unloaded; one
+            // that still plays or is paused keeps it.
+            if (m_pCAudioRenderer.m_pVoiceOverInstance != null && m_pCAudioRenderer.m_pVoiceOverInstance.State == SoundState.Stopped)
+            {
+                m_pCAudioRenderer.m_pVoiceOverInstance.Dispose();
+                m_pCAudioRenderer.m_pVoiceOverInstance = null;
+            }
             if (m_pCAudioRenderer.m_pVoiceOverInstance == null)
                 m_pCAudioRenderer.m_pVoiceOversContentManager.Unload();
         }
@@ -518,8 +522,13 @@ namespace VELRALIX.DerpOfDuty.Views.Audio
             // gives 0.5. It applies to every cue in the "Music" category, not just this one.
             m_pCAudioRenderer.m_pMusicAudioCategory.SetVolume(fMusicVolume * 0.01f);
 
-            // Each call fetches a new cue and overwrites the field. Stop, pause and resume from
-            // then on act only on the most recent cue.
+            // Each call stops and disposes the last cue before it fetches a new one, so only one
+            // track plays, and stop, pause and resume act on it.
+            if (m_pCAudioRenderer.m_pMusicCue != null)
+            {
+                m_pCAudioRenderer.m_pMusicCue.Stop(AudioStopOptions.Immediate);
+                m_pCAudioRenderer.m_pMusicCue.Dispose();
+            }
             m_pCAudioRenderer.m_pMusicCue = m_pCAudioRenderer.m_pCAudioComponent.GetCue(sTrackName);
             m_pCAudioRenderer.m_pMusicCue.Play();
         }
@@ -811,8 +820,8 @@ namespace VELRALIX.DerpOfDuty.Views.Audio
 
         public static void StopVoiceOver()
         {
-            // The instance is stopped but kept, so the field stays set and CleanUpVoiceOverFiles
-            // will not unload it.
+            // The instance is stopped but kept; CleanUpVoiceOverFiles releases it and unloads
+            // its content.
             if (m_pCAudioRenderer.m_pVoiceOverInstance != null)
             {
                 m_pCAudioRenderer.m_pVoiceOverInstance.Stop();
@@ -891,9 +900,11 @@ namespace VELRALIX.DerpOfDuty.Views.Audio
 
             if (m_pCAudioRenderer.m_sbMusicTrackPlaying.ToString() == sSoundName)
             {
-                // Only the XACT cue is checked. A track started with PlayWavMusic shares the name
-                // buffer but is never reported as playing here.
+                // The XACT cue and the wav music instance share the name buffer, so either one
+                // playing counts.
                 if (m_pCAudioRenderer.m_pMusicCue != null && m_pCAudioRenderer.m_pMusicCue.IsPlaying)
+                    bPlaying = true;
+                if (m_pCAudioRenderer.m_pMusicInstance != null && m_pCAudioRenderer.m_pMusicInstance.State == SoundState.Playing)
                     bPlaying = true;
             }
             return bPlaying;
@@ -982,6 +993,16 @@ namespace VELRALIX.DerpOfDuty.Views.Audio
                     /* music sound effect instances */
                     m_pMusicInstanceDictionary.Clear();
                     m_pMusicInstanceDictionary = null;
+
+                    /* current music, voice-over and cue, and their content */
+                    if (m_pMusicInstance != null)
+                        m_pMusicInstance.Dispose();
+                    if (m_pVoiceOverInstance != null)
+                        m_pVoiceOverInstance.Dispose();
+                    if (m_pMusicCue != null)
+                        m_pMusicCue.Dispose();
+                    m_pMusicContentManager.Dispose();
+                    m_pVoiceOversContentManager.Dispose();
                 }
             }
             finally

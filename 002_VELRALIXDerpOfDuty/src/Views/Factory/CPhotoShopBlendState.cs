@@ -63,7 +63,7 @@ namespace VELRALIX.DerpOfDuty.Views.Factory
 		public static BlendState LinearDodge = new BlendState()
 		{
 			ColorSourceBlend = Blend.One,
-			ColorDestinationBlend = Blend.InverseSourceAlpha,
+			ColorDestinationBlend = Blend.One,
 			ColorBlendFunction = BlendFunction.Add,
 
 			AlphaSourceBlend = Blend.SourceAlpha,

@@ -86,11 +86,12 @@ namespace VELRALIX.DerpOfDuty.Views.Renderers
  
                         if (pCActor.RandomAlpha == true)
                         {
-                            // Only RGB is copied; the multiply below then scales all four
-                            // channels, so alpha comes from whatever the field already held.
+                            // All four channels are copied; the multiply below then scales
+                            // them together, so the actor fades rather than adds.
                             m_pRandomAlphaColor.R = pWhiteColor.R;
                             m_pRandomAlphaColor.G = pWhiteColor.G;
                             m_pRandomAlphaColor.B = pWhiteColor.B;
+                            m_pRandomAlphaColor.A = pWhiteColor.A;
 
                             // A new factor each frame makes the actor flicker; at 0 it is fully
                             // transparent.
