@@ -526,7 +526,7 @@ namespace VELRALIX.DerpOfDuty.Views.Audio
             // track plays, and stop, pause and resume act on it.
             if (m_pCAudioRenderer.m_pMusicCue != null)
             {
-                m_pCAudioRenderer.m_pMusicCue.Stop(AudioStopOptions.Immediate);
+                StopXactMusic();
                 m_pCAudioRenderer.m_pMusicCue.Dispose();
             }
             m_pCAudioRenderer.m_pMusicCue = m_pCAudioRenderer.m_pCAudioComponent.GetCue(sTrackName);
