@@ -18,7 +18,7 @@ namespace VELRALIX.DerpOfDuty.Data.Xml
 
         // Public Methods (2) 
 
-        public Vector2 GetPositon()
+        public Vector2 GetPosition()
         {
             // Returns the stored value; Vector2 is a struct, so callers get a copy.
             return m_vecPosition;

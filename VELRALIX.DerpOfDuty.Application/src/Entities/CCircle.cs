@@ -41,7 +41,7 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
         public static CCircle Create(CCircleXml pCCircleXml)
         {
             CCircle pCCircle = new CCircle();
-            pCCircle.m_vecPosition = pCCircleXml.GetPositon();
+            pCCircle.m_vecPosition = pCCircleXml.GetPosition();
             pCCircle.m_iRadius = pCCircleXml.GetRadius();
             return pCCircle;
         }

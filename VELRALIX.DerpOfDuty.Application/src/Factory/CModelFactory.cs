@@ -481,7 +481,7 @@ namespace VELRALIX.DerpOfDuty.Application.Factory
                     foreach (CCircleXml pCCircleXml in pCImageXml.m_pCCircleXmlList)
                     {
                         CCircle pCCircle = new CCircle();
-                        pCCircle.Position = pCCircleXml.GetPositon();
+                        pCCircle.Position = pCCircleXml.GetPosition();
                         pCCircle.Radius = pCCircleXml.GetRadius();
                         pCImage.CircleList.Add(pCCircle);
                     }
