@@ -18,7 +18,7 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
         private string              m_sFileName;
         private CImage              m_pCImage;
         private bool                m_bIsDead;
-	    private KegColorEmum 	    m_pKegColorEmum;
+	    private KegColorEnum 	    m_pKegColorEnum;
 
         private int                 m_iQuantity;
 
@@ -32,9 +32,9 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
 
         private float m_fAlpha = 1;
         
-        public CTarget(CImage pCImage, Vector2 vecPosition, KegColorEmum pKegColorEmum, int iQuantity)
+        public CTarget(CImage pCImage, Vector2 vecPosition, KegColorEnum pKegColorEnum, int iQuantity)
 		{
-			m_pKegColorEmum = pKegColorEmum;
+			m_pKegColorEnum = pKegColorEnum;
             m_iQuantity = iQuantity;
             m_iOID = pCImage.OID;
             m_sName = pCImage.Name;
@@ -151,10 +151,10 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
             set { m_iQuantity = value; }
         }
 
-		public KegColorEmum KegColorEmum
+		public KegColorEnum KegColorEnum
 		{
-			get { return m_pKegColorEmum; }
-			set { m_pKegColorEmum = value; }
+			get { return m_pKegColorEnum; }
+			set { m_pKegColorEnum = value; }
 		}
 
         public float Scale

@@ -1,10 +1,10 @@
 namespace VELRALIX.DerpOfDuty.Enumerations
 {
-	#region KegColorEmum
+	#region KegColorEnum
 	/// <summary>
 	/// The colour of a target keg.
 	/// </summary>
-	public enum KegColorEmum
+	public enum KegColorEnum
 	{
 	}
 	#endregion
