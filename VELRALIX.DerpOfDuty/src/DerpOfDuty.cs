@@ -37,7 +37,7 @@ namespace VELRALIX.DerpOfDuty
 		#region Variables
 		private GraphicsDeviceManager m_pGraphicsDeviceManager;
 		private int m_iDrawCounter;
-		private bool m_bCrashOccuried;
+		private bool m_bCrashOccurred;
 		private bool m_bLogoLoading;
 		private CScreenManager m_pCScreenManager;
 		private Viewport m_pViewport;
@@ -198,7 +198,7 @@ namespace VELRALIX.DerpOfDuty
 			m_pException = pException;
 			// Once set, this flag is never cleared, so Update stops and Draw shows only the error
 			// screen from then on.
-			m_bCrashOccuried = true;
+			m_bCrashOccurred = true;
 		}
 		#endregion
 
@@ -241,7 +241,7 @@ namespace VELRALIX.DerpOfDuty
 			try
 			{
 				//If crash state has not been entered then proceed.
-				if(!m_bCrashOccuried)
+				if(!m_bCrashOccurred)
 				{
 					//After draw counter has been incremented to specific value then proceed.
 					if(!m_bLogoLoading && m_iDrawCounter >= c_iLoadFrame)
@@ -270,7 +270,7 @@ namespace VELRALIX.DerpOfDuty
 		 *==========================================================*/
 		protected override void Draw(GameTime pGameTime)
 		{
-			if(!m_bCrashOccuried)
+			if(!m_bCrashOccurred)
 			{
 				try
 				{

@@ -109,7 +109,7 @@ namespace VELRALIX.DerpOfDuty.Tests
 			Exception pException = new InvalidOperationException("test crash");
 			m_pGame.Crash(pException);
 			Assert.Same(pException, CGameHarness.Field(m_pGame.Game, "m_pException"));
-			Assert.True((bool)CGameHarness.Field(m_pGame.Game, "m_bCrashOccuried"));
+			Assert.True((bool)CGameHarness.Field(m_pGame.Game, "m_bCrashOccurred"));
 			// The crash screen is drawn in place of the screens while the game keeps running.
 			System.Threading.Thread.Sleep(500);
 			Assert.True(m_pGame.IsRunning);

@@ -159,7 +159,7 @@ namespace VELRALIX.DerpOfDuty.Tests.Jobs
 		public void Crash(Exception pException)
 		{
 			m_pCrashException = pException;
-			for (int iWait = 0; iWait < 200 && !(bool)Field(m_pGame, "m_bCrashOccuried"); iWait++)
+			for (int iWait = 0; iWait < 200 && !(bool)Field(m_pGame, "m_bCrashOccurred"); iWait++)
 				Thread.Sleep(50);
 		}
 
@@ -168,7 +168,7 @@ namespace VELRALIX.DerpOfDuty.Tests.Jobs
 		/// </summary>
 		public void Recover()
 		{
-			typeof(DerpOfDuty).GetField("m_bCrashOccuried", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(m_pGame, false);
+			typeof(DerpOfDuty).GetField("m_bCrashOccurred", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(m_pGame, false);
 		}
 
 		public bool IsRunning
