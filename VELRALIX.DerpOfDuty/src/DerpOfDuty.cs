@@ -212,17 +212,17 @@ namespace VELRALIX.DerpOfDuty
 		{
 			string sLine = string.Empty;
 			string sReturn = string.Empty;
-			foreach (string wordd in text.Split(' '))
+			foreach (string sWord in text.Split(' '))
 			{
 				// A line is only broken once it holds a word, so an overflowing first word
 				// stays on the first line.
-				if (sLine.Length > 0 && m_pConsoleSpriteFont.MeasureString(sLine + wordd).X > iWidth)
+				if (sLine.Length > 0 && m_pConsoleSpriteFont.MeasureString(sLine + sWord).X > iWidth)
 				{
 					sReturn = sReturn + sLine + '\n';
 					sLine = string.Empty;
 				}
 
-				sLine = sLine + wordd + ' ';
+				sLine = sLine + sWord + ' ';
 			}
 
 			return sReturn + sLine;
