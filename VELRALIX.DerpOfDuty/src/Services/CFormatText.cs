@@ -32,9 +32,7 @@ namespace VELRALIX.DerpOfDuty.Services
         {
             const char cWhitespace = ' ';
 
-            // Despite its name, this holds the pixel width of the current line, not a vertical
-            // position.
-            int iY = 0; // Width of the current line while constructing the text block.
+            int iLineWidth = 0; // Width of the current line while constructing the text block.
 
             // Build an array of words from the text.
             string[] sWords = sText.Split(cWhitespace);
@@ -48,20 +46,20 @@ namespace VELRALIX.DerpOfDuty.Services
             {
                 // A word wider than iWidth is still placed whole on its own line. The first word
                 // never breaks, so the output does not start with a newline.
-                if (iY > 0 && iY + pSpriteFont.MeasureString(sWord).X > iWidth)
+                if (iLineWidth > 0 && iLineWidth + pSpriteFont.MeasureString(sWord).X > iWidth)
                 {
                     m_sbText.Append('\n');
                     m_sbText.Append(sWord);
                     m_sbText.Append(cWhitespace);
                     // The width includes the trailing space, so every line, including the last,
                     // ends with a space.
-                    iY = (int)pSpriteFont.MeasureString(sWord + cWhitespace).X;
+                    iLineWidth = (int)pSpriteFont.MeasureString(sWord + cWhitespace).X;
                 }
                 else
                 {
                     m_sbText.Append(sWord);
                     m_sbText.Append(cWhitespace);
-                    iY += (int)pSpriteFont.MeasureString(sWord + cWhitespace).X;
+                    iLineWidth += (int)pSpriteFont.MeasureString(sWord + cWhitespace).X;
                 }
             }
             return m_sbText;
