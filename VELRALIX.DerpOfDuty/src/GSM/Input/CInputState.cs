@@ -40,37 +40,37 @@ namespace VELRALIX.DerpOfDuty.GSM.Input
 
         public bool IsMenuDown(PlayerIndex pPlayerIndex)
         {
-            GamePadThumbSticks oLastGamePadThumbSticks = CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks;
+            GamePadThumbSticks oCurrentGamePadThumbSticks = CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks;
                 // Fires only on the frame the stick crosses -0.8 going down, so holding the stick
                 // moves the cursor once. Because of the strict comparisons, a previous value of
                 // exactly -0.8 counts as neither side.
-                if (oLastGamePadThumbSticks.Left.Y < -0.8f && LastGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.Y > -0.8f || IsNewButtonPress(Buttons.DPadDown, pPlayerIndex))
+                if (oCurrentGamePadThumbSticks.Left.Y < -0.8f && LastGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.Y > -0.8f || IsNewButtonPress(Buttons.DPadDown, pPlayerIndex))
                     return true;
             return false;
         }
 
         public bool IsMenuUp(PlayerIndex pPlayerIndex)
         {
-            GamePadThumbSticks oLastGamePadThumbSticks = CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks;
+            GamePadThumbSticks oCurrentGamePadThumbSticks = CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks;
                 // Same edge check as IsMenuDown, mirrored for up: the stick has to cross above 0.8
                 // on this frame.
-                if (oLastGamePadThumbSticks.Left.Y > 0.8f && LastGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.Y < 0.8f || IsNewButtonPress(Buttons.DPadUp, pPlayerIndex))
+                if (oCurrentGamePadThumbSticks.Left.Y > 0.8f && LastGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.Y < 0.8f || IsNewButtonPress(Buttons.DPadUp, pPlayerIndex))
                     return true;
             return false;
         }
 
         public bool IsMenuRight(PlayerIndex pPlayerIndex)
         {
-            GamePadThumbSticks oLastGamePadThumbSticks = CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks;
-            if (oLastGamePadThumbSticks.Left.X > 0.8f && LastGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.X < 0.8f || IsNewButtonPress(Buttons.DPadRight, pPlayerIndex))
+            GamePadThumbSticks oCurrentGamePadThumbSticks = CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks;
+            if (oCurrentGamePadThumbSticks.Left.X > 0.8f && LastGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.X < 0.8f || IsNewButtonPress(Buttons.DPadRight, pPlayerIndex))
                 return true;
             return false;
         }
 
         public bool IsMenuLeft(PlayerIndex pPlayerIndex)
         {
-            GamePadThumbSticks oLastGamePadThumbSticks = CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks;
-            if (oLastGamePadThumbSticks.Left.X < -0.8f && LastGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.X > -0.8f || IsNewButtonPress(Buttons.DPadLeft, pPlayerIndex))
+            GamePadThumbSticks oCurrentGamePadThumbSticks = CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks;
+            if (oCurrentGamePadThumbSticks.Left.X < -0.8f && LastGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.X > -0.8f || IsNewButtonPress(Buttons.DPadLeft, pPlayerIndex))
                 return true;
             return false;
         }
