@@ -78,7 +78,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Gadgets
                 // The sine plus one stays between 0 and 2, so the scale is 1 to 1.1 at full
                 // selection fade, cycling about once a second (6 rad/s).
                 ftSin = (float)Math.Sin(time * 6) + 1;
-                pulsate = 1 + (ftSin * 0.05f) * m_sSelectionFade;
+                pulsate = 1 + (ftSin * 0.05f) * m_fSelectionFade;
             }
 
             scale.X = pulsate;

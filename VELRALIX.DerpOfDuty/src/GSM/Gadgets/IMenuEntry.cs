@@ -18,7 +18,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Gadgets
         /// <summary>
         /// Kept between 0 and 1 by Update, rising while selected and falling otherwise.
         /// </summary>
-        protected float m_sSelectionFade;
+        protected float m_fSelectionFade;
 
         /// <summary>
         /// Gets or sets whether this menu entry is disabled.
@@ -88,9 +88,9 @@ namespace VELRALIX.DerpOfDuty.GSM.Gadgets
             float time = (float)gameTime.ElapsedGameTime.TotalSeconds * 4f;
 
             if (IsSelected)
-                m_sSelectionFade = Math.Min(m_sSelectionFade + time, 1f);
+                m_fSelectionFade = Math.Min(m_fSelectionFade + time, 1f);
             else
-                m_sSelectionFade = Math.Max(m_sSelectionFade - time, 0f);
+                m_fSelectionFade = Math.Max(m_fSelectionFade - time, 0f);
         }
 
         /// <summary>
