@@ -53,14 +53,14 @@ namespace VELRALIX.DerpOfDuty.GSM.Gadgets
         {
             string[] oWords = sText.Split(' ');
             string sLine = "";
-            float iHeight = 0;
+            float fHeight = 0;
 
             foreach (var sWord in oWords)
             {
                 if (pSpriteFont.MeasureString(sLine + sWord).X > iWidth)
                 {
                     //Add extra height to move on from previous line entry
-                    iHeight += pSpriteFont.LineSpacing;
+                    fHeight += pSpriteFont.LineSpacing;
                     
                     sLine = sWord + ' '; //need to reset the line with the current word.
                 }
@@ -71,9 +71,9 @@ namespace VELRALIX.DerpOfDuty.GSM.Gadgets
             }
 
             //Add height again for that additional text line.
-            iHeight += pSpriteFont.LineSpacing;
+            fHeight += pSpriteFont.LineSpacing;
 
-            return (int)iHeight;
+            return (int)fHeight;
         }
 
         /// <summary>
