@@ -92,15 +92,15 @@ namespace VELRALIX.DerpOfDuty.Views.Factory
 
                 // A space as the default character makes glyphs missing from a font draw as
                 // blanks; without it, MeasureString and DrawString throw on such characters.
-                m_pMoireExtraBold18SpriteFont.DefaultCharacter = (char?)' ';
-                m_pMoireExtraBold24SpriteFont.DefaultCharacter = (char?)' ';
-                m_pMoire24SpriteFont.DefaultCharacter = (char?)' ';
-                m_pMoire26SpriteFont.DefaultCharacter = (char?)' ';
-                m_pMoireExtraBold30SpriteFont.DefaultCharacter = (char?)' ';
-                m_pMoireExtraBold36SpriteFont.DefaultCharacter = (char?)' ';
-                m_pMoireExtraBold42SpriteFont.DefaultCharacter = (char?)' ';
-                m_pMoireExtraBold48SpriteFont.DefaultCharacter = (char?)' ';
-                m_pCantarell24Regular.DefaultCharacter = (char?)' ';
+                m_pMoireExtraBold18SpriteFont.DefaultCharacter = ' ';
+                m_pMoireExtraBold24SpriteFont.DefaultCharacter = ' ';
+                m_pMoire24SpriteFont.DefaultCharacter = ' ';
+                m_pMoire26SpriteFont.DefaultCharacter = ' ';
+                m_pMoireExtraBold30SpriteFont.DefaultCharacter = ' ';
+                m_pMoireExtraBold36SpriteFont.DefaultCharacter = ' ';
+                m_pMoireExtraBold42SpriteFont.DefaultCharacter = ' ';
+                m_pMoireExtraBold48SpriteFont.DefaultCharacter = ' ';
+                m_pCantarell24Regular.DefaultCharacter = ' ';
             }
         }
 
