@@ -16,8 +16,8 @@ namespace VELRALIX.DerpOfDuty.Views.ParticleSystem
     /// </summary>
     public class CBulletExplosionParticleSystem : CParticleSystem
     {
-        public CBulletExplosionParticleSystem(CScreenManager pCSreenManager, int howManyEffects)
-            : base(pCSreenManager, howManyEffects)
+        public CBulletExplosionParticleSystem(CScreenManager pCScreenManager, int howManyEffects)
+            : base(pCScreenManager, howManyEffects)
         {
         }
 

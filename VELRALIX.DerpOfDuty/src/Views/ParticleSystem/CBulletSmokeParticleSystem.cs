@@ -12,7 +12,7 @@ namespace VELRALIX.DerpOfDuty.Views.ParticleSystem
         /// <summary>
         /// Constructor.
         /// </summary>
-        public CBulletSmokeParticleSystem(CScreenManager pCSreenManager, int howManyEffects) : base(pCSreenManager, howManyEffects)
+        public CBulletSmokeParticleSystem(CScreenManager pCScreenManager, int howManyEffects) : base(pCScreenManager, howManyEffects)
         {
         }
 

@@ -6,8 +6,8 @@ namespace VELRALIX.DerpOfDuty.Views.ParticleSystem
 {
     public class CExplosionParticleSystem : CParticleSystem
     {
-        public CExplosionParticleSystem(CScreenManager pCSreenManager, int howManyEffects)
-            : base(pCSreenManager, howManyEffects)
+        public CExplosionParticleSystem(CScreenManager pCScreenManager, int howManyEffects)
+            : base(pCScreenManager, howManyEffects)
         {
         }
 

@@ -13,10 +13,10 @@ namespace VELRALIX.DerpOfDuty.Views.ParticleSystem
         /// <summary>
         /// Constructs a new CExplosionSmokeParticleSystem.
         /// </summary>
-        /// <param name="pCSreenManager">The screen manager that this component will be attached to.</param>
+        /// <param name="pCScreenManager">The screen manager that this component will be attached to.</param>
         /// <param name="howManyEffects">How many effects we expect to use simultaneously.</param>
-        public CExplosionSmokeParticleSystem(CScreenManager pCSreenManager, int howManyEffects)
-            : base(pCSreenManager, howManyEffects)
+        public CExplosionSmokeParticleSystem(CScreenManager pCScreenManager, int howManyEffects)
+            : base(pCScreenManager, howManyEffects)
         {
         }
 

@@ -20,10 +20,10 @@ namespace VELRALIX.DerpOfDuty.Views.ParticleSystem
         /// <summary>
         /// Constructs a new explosion particle system.
         /// </summary>
-        /// <param name="pCSreenManager"></param>
-        /// <param name="howManyEffects">The quantity of the particles per second.</param>
-        public CHandExplosionParticleSystem(CScreenManager pCSreenManager, int howManyEffects)
-            : base(pCSreenManager, howManyEffects) { }
+        /// <param name="pCScreenManager"></param>
+        /// <param name="howManyEffects">How many effects we expect to use simultaneously.</param>
+        public CHandExplosionParticleSystem(CScreenManager pCScreenManager, int howManyEffects)
+            : base(pCScreenManager, howManyEffects) { }
 
         #endregion Constructor
 

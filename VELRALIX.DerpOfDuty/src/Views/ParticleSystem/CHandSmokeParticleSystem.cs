@@ -21,9 +21,9 @@ namespace VELRALIX.DerpOfDuty.Views.ParticleSystem
         /// <summary>
         /// Constructs a new smoke particle system.
         /// </summary>
-        /// <param name="pCSreenManager"></param>
-        public CHandSmokeParticleSystem(CScreenManager pCSreenManager, int howManyEffects)
-            : base(pCSreenManager, howManyEffects) { }
+        /// <param name="pCScreenManager"></param>
+        public CHandSmokeParticleSystem(CScreenManager pCScreenManager, int howManyEffects)
+            : base(pCScreenManager, howManyEffects) { }
 
         #endregion Constructor
 

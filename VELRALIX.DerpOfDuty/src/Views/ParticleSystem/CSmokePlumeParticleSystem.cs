@@ -13,8 +13,8 @@ namespace VELRALIX.DerpOfDuty.Views.ParticleSystem
     /// </summary>
     public class CSmokePlumeParticleSystem : CParticleSystem
     {
-        public CSmokePlumeParticleSystem(CScreenManager pCSreenManager, int howManyEffects)
-            : base(pCSreenManager, howManyEffects)
+        public CSmokePlumeParticleSystem(CScreenManager pCScreenManager, int howManyEffects)
+            : base(pCScreenManager, howManyEffects)
         { }
 
         protected override void InitializeConstants()
