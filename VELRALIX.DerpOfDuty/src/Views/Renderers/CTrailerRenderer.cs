@@ -37,8 +37,8 @@ namespace VELRALIX.DerpOfDuty.Views.Renderers
         /// </summary>
         private Vector2 m_vecOrigin = new Vector2();
 
-        private Vector2 vecPosition = new Vector2();
-        private Rectangle m_recTextureSouce = new Rectangle();
+        private Vector2 m_vecPosition = new Vector2();
+        private Rectangle m_recTextureSource = new Rectangle();
         private Color m_pRandomAlphaColor = new Color();
         private Color m_pSunLightColor = new Color(255, 255, 255) * 0.75f;
 
@@ -77,12 +77,12 @@ namespace VELRALIX.DerpOfDuty.Views.Renderers
                         // A missing sprite sheet entry throws KeyNotFoundException, which is
                         // caught below so that actor is skipped and the rest still draw.
                         m_pCSpriteSheetTexture = CViewLocator.GetSpriteSheetFactory().GetTexture(pCActor.Image.SpriteSheet);
-                        m_recTextureSouce = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(pCActor.Image.SpriteSheet, pCActor.Image.FileName);
+                        m_recTextureSource = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(pCActor.Image.SpriteSheet, pCActor.Image.FileName);
 
                         // Origin at the sprite centre so rotation and scale pivot around Position
                         // + Offset; a 64x32 source gives origin (32, 16).
-                        m_vecOrigin.X = m_recTextureSouce.Width * 0.5f;
-                        m_vecOrigin.Y = m_recTextureSouce.Height * 0.5f;
+                        m_vecOrigin.X = m_recTextureSource.Width * 0.5f;
+                        m_vecOrigin.Y = m_recTextureSource.Height * 0.5f;
  
                         if (pCActor.RandomAlpha == true)
                         {
@@ -97,11 +97,11 @@ namespace VELRALIX.DerpOfDuty.Views.Renderers
                             // transparent.
                             m_pRandomAlphaColor *= CRandonUtility.RandomBetween(0.0f, 1.0f);
 
-                            pSpriteBatch.Draw(this.m_pCSpriteSheetTexture, pCActor.Position + pCActor.Offset, m_recTextureSouce, m_pRandomAlphaColor, MathHelper.ToRadians(pCActor.Angle), m_vecOrigin, pCActor.Scale, SpriteEffects.None, 0.0f);
+                            pSpriteBatch.Draw(this.m_pCSpriteSheetTexture, pCActor.Position + pCActor.Offset, m_recTextureSource, m_pRandomAlphaColor, MathHelper.ToRadians(pCActor.Angle), m_vecOrigin, pCActor.Scale, SpriteEffects.None, 0.0f);
                         }
                         else
                         {
-                            pSpriteBatch.Draw(this.m_pCSpriteSheetTexture, pCActor.Position + pCActor.Offset, m_recTextureSouce, pWhiteColor, MathHelper.ToRadians(pCActor.Angle), m_vecOrigin, pCActor.Scale, SpriteEffects.None, 0.0f);
+                            pSpriteBatch.Draw(this.m_pCSpriteSheetTexture, pCActor.Position + pCActor.Offset, m_recTextureSource, pWhiteColor, MathHelper.ToRadians(pCActor.Angle), m_vecOrigin, pCActor.Scale, SpriteEffects.None, 0.0f);
                         }
                     }catch(KeyNotFoundException)
                     {
@@ -140,7 +140,7 @@ namespace VELRALIX.DerpOfDuty.Views.Renderers
 
             // Negative scroll offsets shift the wrapped source window; the 1280x720 rectangle
             // covers the whole overlay area.
-            pSpriteBatch.Draw(m_pStaticTexture, vecPosition, new Rectangle(-m_iScrollX, -m_iScrollY, 1280, 720), Color.White);
+            pSpriteBatch.Draw(m_pStaticTexture, m_vecPosition, new Rectangle(-m_iScrollX, -m_iScrollY, 1280, 720), Color.White);
 
             pSpriteBatch.End();
             // Advances 64 pixels per call; the int keeps growing and the wrap sampler hides the
@@ -153,7 +153,7 @@ namespace VELRALIX.DerpOfDuty.Views.Renderers
         private void DrawCircle(Vector2 vecCentrePosition, int iRadius, SpriteBatch pSpriteBatch, Color pWhiteColor, CActor pCActor)
         {
             // Step in radians; about 63 dots are drawn per circle since 2π / 0.1 ≈ 62.8.
-            float fIterator = .1f; //ameaure of accuracy
+            float fIterator = .1f; //measure of accuracy
             float fCount = 0;
 
             while (fCount < (2 * Math.PI))
@@ -169,14 +169,14 @@ namespace VELRALIX.DerpOfDuty.Views.Renderers
 
                     fCount += fIterator;
                 }
-                catch (Exception pExceptioAn)
+                catch (Exception pException)
                 {
                     // If Draw throws, fCount is not advanced, so the same failing point is retried
                     // in the loop.
                     m_sbText.Length = 0;
-                    m_sbText.Append(pExceptioAn.Message);
+                    m_sbText.Append(pException.Message);
                     m_sbText.Append(" - ");
-                    m_sbText.Append(pExceptioAn.StackTrace);
+                    m_sbText.Append(pException.StackTrace);
                 }
             }
         }
