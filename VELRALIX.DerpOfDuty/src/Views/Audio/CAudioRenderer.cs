@@ -537,9 +537,9 @@ namespace VELRALIX.DerpOfDuty.Views.Audio
         /// This only stores the flag. None of the play methods here read it, so honouring it is up
         /// to the callers.
         /// </summary>
-        public static void EnableMusic(bool bVolume)
+        public static void EnableMusic(bool bEnable)
         {
-            m_pCAudioRenderer.m_bMusicEnabled = bVolume;
+            m_pCAudioRenderer.m_bMusicEnabled = bEnable;
         }
 
         public static bool IsMusicEnabled()
@@ -872,10 +872,10 @@ namespace VELRALIX.DerpOfDuty.Views.Audio
         }
 
         /// <summary>
-        /// The bImedimate argument is not read. An unknown name is silently ignored, unlike in the
+        /// The bImmediate argument is not read. An unknown name is silently ignored, unlike in the
         /// Play methods, which throw.
         /// </summary>
-        public static void StopSound(string soundName, bool bImedimate)
+        public static void StopSound(string soundName, bool bImmediate)
         {
             if (m_pCAudioRenderer.m_pSoundEffectInstanceDictionary.ContainsKey(soundName))
                 m_pCAudioRenderer.m_pSoundEffectInstanceDictionary[soundName].Stop();
