@@ -81,10 +81,10 @@ namespace VELRALIX.DerpOfDuty.Services
             string[] sParams = null;
             int iCounter;
             bool bFound;
-            Vector2 v1;
-            Vector2 v2;
-            v1 = Vector2.Zero;
-            v2 = Vector2.Zero;
+            Vector2 vecPosition;
+            Vector2 vecTarget;
+            vecPosition = Vector2.Zero;
+            vecTarget = Vector2.Zero;
 
 
             // A null command does nothing. When Param1 is null or empty, sParams stays null, so
@@ -622,10 +622,10 @@ namespace VELRALIX.DerpOfDuty.Services
                         {
                             if (iCounter == Int32.Parse(pCCommand.Param1))
                             {
-                                v1 = Vector2.Zero;
-                                v1 = key.Position;
-                                v1.X = Int32.Parse(pCCommand.Param2);
-                                key.Position = v1;
+                                vecPosition = Vector2.Zero;
+                                vecPosition = key.Position;
+                                vecPosition.X = Int32.Parse(pCCommand.Param2);
+                                key.Position = vecPosition;
 
                             }
                             iCounter++;
@@ -640,10 +640,10 @@ namespace VELRALIX.DerpOfDuty.Services
                         {
                             if (iCounter == Int32.Parse(pCCommand.Param1))
                             {
-                                v1 = Vector2.Zero;
-                                v1 = key.Position;
-                                v1.Y = Int32.Parse(pCCommand.Param2);
-                                key.Position = v1;
+                                vecPosition = Vector2.Zero;
+                                vecPosition = key.Position;
+                                vecPosition.Y = Int32.Parse(pCCommand.Param2);
+                                key.Position = vecPosition;
                             }
                             iCounter++;
                         }
@@ -686,20 +686,20 @@ namespace VELRALIX.DerpOfDuty.Services
 
                     case ActionType.MOVE_HAMSTER_BALL_TO_POSITION:
 
-                        v1 = Vector2.Zero;
-                        v1 = pCHamsterBall.Position;
-                        v1.X = Int32.Parse(sParams[0]);
-                        v1.Y = Int32.Parse(sParams[1]);
-                        pCHamsterBall.Position = v1;
+                        vecPosition = Vector2.Zero;
+                        vecPosition = pCHamsterBall.Position;
+                        vecPosition.X = Int32.Parse(sParams[0]);
+                        vecPosition.Y = Int32.Parse(sParams[1]);
+                        pCHamsterBall.Position = vecPosition;
                         pCCommand.SetComplete(true);
                         break;
 
                     case ActionType.MOVE_HAMSTER_BALL_TO_LOCATION:
 
-                        v1 = Vector2.Zero;
-                        v1 = pCHamsterBall.Position;
-                        v1.X = pCLevel.SelectedMap.FindLocationByOID(Int32.Parse(sParams[0])).Position.X;
-                        pCHamsterBall.Position = v1;
+                        vecPosition = Vector2.Zero;
+                        vecPosition = pCHamsterBall.Position;
+                        vecPosition.X = pCLevel.SelectedMap.FindLocationByOID(Int32.Parse(sParams[0])).Position.X;
+                        pCHamsterBall.Position = vecPosition;
                         pCCommand.SetComplete(true);
                         break;
 
@@ -708,28 +708,28 @@ namespace VELRALIX.DerpOfDuty.Services
                     // added to the van angle each frame, so the van turns while it moves.
                     case ActionType.MOVE_KB_VAN_TO_POSITION:
 
-                        v1.X = pCLevel.GetPlayer().CubeVanPosition.X;
-                        v1.Y = pCLevel.GetPlayer().CubeVanPosition.Y;
-                        v2.X = Int32.Parse(sParams[0]);
-                        v2.Y = Int32.Parse(sParams[1]);
+                        vecPosition.X = pCLevel.GetPlayer().CubeVanPosition.X;
+                        vecPosition.Y = pCLevel.GetPlayer().CubeVanPosition.Y;
+                        vecTarget.X = Int32.Parse(sParams[0]);
+                        vecTarget.Y = Int32.Parse(sParams[1]);
 
-                        float fTempAngle = pCLevel.GetPlayer().CubeVanAngle;
-                        fTempAngle += Int32.Parse(sParams[2]);
+                        float fCubeVanAngle = pCLevel.GetPlayer().CubeVanAngle;
+                        fCubeVanAngle += Int32.Parse(sParams[2]);
                         // The angle is kept at or below 360 by subtracting one full turn once it
                         // passes 360.
-                        if (fTempAngle > 360)
-                            fTempAngle -= 360;
-                        pCLevel.GetPlayer().CubeVanAngle = fTempAngle;                       
+                        if (fCubeVanAngle > 360)
+                            fCubeVanAngle -= 360;
+                        pCLevel.GetPlayer().CubeVanAngle = fCubeVanAngle;                       
                         
-                        float p_iAngleBetween1 = (float)CVectorUtility.CalculateAngleBetween(v1, v2);
-                        float iDistanceTraveled1 = (float)CVectorUtility.CalculateDistance(v1, v2);
+                        float fAngleBetween1 = (float)CVectorUtility.CalculateAngleBetween(vecPosition, vecTarget);
+                        float fDistance1 = (float)CVectorUtility.CalculateDistance(vecPosition, vecTarget);
                         // Once the remaining distance is no more than one step, the van snaps
                         // exactly onto the target. This avoids overshooting and oscillating around
                         // it. Example: from (0,0) to (0,100) at step 10, it takes nine partial
                         // steps and a final snap, so ten frames.
-                        if (iDistanceTraveled1 <= Int32.Parse(sParams[2]))
+                        if (fDistance1 <= Int32.Parse(sParams[2]))
                         {
-                            pCLevel.GetPlayer().CubeVanPosition = v2;
+                            pCLevel.GetPlayer().CubeVanPosition = vecTarget;
                             pCCommand.SetComplete(true);
                         }
                         else
@@ -737,9 +737,9 @@ namespace VELRALIX.DerpOfDuty.Services
                             // X uses sin and Y uses minus cos, so the angle from
                             // CalculateAngleBetween is taken as radians measured clockwise from
                             // the negative Y axis, which is up on screen.
-                            v1.X = v1.X + ((float)Math.Sin(p_iAngleBetween1) * Int32.Parse(sParams[2]));
-                            v1.Y = v1.Y - ((float)Math.Cos(p_iAngleBetween1) * Int32.Parse(sParams[2]));
-                            pCLevel.GetPlayer().CubeVanPosition = v1;
+                            vecPosition.X = vecPosition.X + ((float)Math.Sin(fAngleBetween1) * Int32.Parse(sParams[2]));
+                            vecPosition.Y = vecPosition.Y - ((float)Math.Cos(fAngleBetween1) * Int32.Parse(sParams[2]));
+                            pCLevel.GetPlayer().CubeVanPosition = vecPosition;
                         }
                         break;
 
@@ -747,29 +747,29 @@ namespace VELRALIX.DerpOfDuty.Services
                     // sParams[2] as both the per-frame step and the per-frame turn.
                     case ActionType.MOVE_BUS_TO_POSITION:
 
-                        v1.X = pCLevel.GetPlayer().BusPosition.X;
-                        v1.Y = pCLevel.GetPlayer().BusPosition.Y;
-                        v2.X = Int32.Parse(sParams[0]);
-                        v2.Y = Int32.Parse(sParams[1]);
+                        vecPosition.X = pCLevel.GetPlayer().BusPosition.X;
+                        vecPosition.Y = pCLevel.GetPlayer().BusPosition.Y;
+                        vecTarget.X = Int32.Parse(sParams[0]);
+                        vecTarget.Y = Int32.Parse(sParams[1]);
 
-                        float fTempAngle2 = pCLevel.GetPlayer().BusAngle;
-                        fTempAngle2 += Int32.Parse(sParams[2]);
-                        if (fTempAngle2 > 360)
-                            fTempAngle2 -= 360;
-                        pCLevel.GetPlayer().BusAngle = fTempAngle2;
+                        float fBusAngle = pCLevel.GetPlayer().BusAngle;
+                        fBusAngle += Int32.Parse(sParams[2]);
+                        if (fBusAngle > 360)
+                            fBusAngle -= 360;
+                        pCLevel.GetPlayer().BusAngle = fBusAngle;
 
-                        float p_iAngleBetween2 = (float)CVectorUtility.CalculateAngleBetween(v1, v2);
-                        float iDistanceTraveled2 = (float)CVectorUtility.CalculateDistance(v1, v2);
-                        if (iDistanceTraveled2 <= Int32.Parse(sParams[2]))
+                        float fAngleBetween2 = (float)CVectorUtility.CalculateAngleBetween(vecPosition, vecTarget);
+                        float fDistance2 = (float)CVectorUtility.CalculateDistance(vecPosition, vecTarget);
+                        if (fDistance2 <= Int32.Parse(sParams[2]))
                         {
-                            pCLevel.GetPlayer().BusPosition = v2;
+                            pCLevel.GetPlayer().BusPosition = vecTarget;
                             pCCommand.SetComplete(true);
                         }
                         else
                         {
-                            v1.X = v1.X + ((float)Math.Sin(p_iAngleBetween2) * Int32.Parse(sParams[2]));
-                            v1.Y = v1.Y - ((float)Math.Cos(p_iAngleBetween2) * Int32.Parse(sParams[2]));
-                            pCLevel.GetPlayer().BusPosition = v1;
+                            vecPosition.X = vecPosition.X + ((float)Math.Sin(fAngleBetween2) * Int32.Parse(sParams[2]));
+                            vecPosition.Y = vecPosition.Y - ((float)Math.Cos(fAngleBetween2) * Int32.Parse(sParams[2]));
+                            pCLevel.GetPlayer().BusPosition = vecPosition;
                         }
                         break;
 
@@ -810,16 +810,16 @@ namespace VELRALIX.DerpOfDuty.Services
                         break;
 
                     case ActionType.MOVE_KB_VAN_TO:
-                        v1.X = Int32.Parse(sParams[0]);
-                        v1.Y = Int32.Parse(sParams[1]);
-                        pCPlayer.CubeVanPosition = v1;
+                        vecPosition.X = Int32.Parse(sParams[0]);
+                        vecPosition.Y = Int32.Parse(sParams[1]);
+                        pCPlayer.CubeVanPosition = vecPosition;
                         pCCommand.SetComplete(true);
                         break;
 
                     case ActionType.MOVE_BUS_TO:
-                        v1.X = Int32.Parse(sParams[0]);
-                        v1.Y = Int32.Parse(sParams[1]);
-                        pCPlayer.BusPosition = v1;
+                        vecPosition.X = Int32.Parse(sParams[0]);
+                        vecPosition.Y = Int32.Parse(sParams[1]);
+                        pCPlayer.BusPosition = vecPosition;
                         pCCommand.SetComplete(true);
                         break;
 
@@ -906,9 +906,9 @@ namespace VELRALIX.DerpOfDuty.Services
                             {
                                 CMessage pItemMessage = new CMessage();
                                 pItemMessage.Style = Int32.Parse(sParams[2]);
-                                v1.X = Int32.Parse(sParams[0]);
-                                v1.Y = Int32.Parse(sParams[1]);
-                                pItemMessage.Position = v1;
+                                vecPosition.X = Int32.Parse(sParams[0]);
+                                vecPosition.Y = Int32.Parse(sParams[1]);
+                                pItemMessage.Position = vecPosition;
                                 pItemMessage.sbText = new StringBuilder(pCCommand.Param2);
                                 pCStage.MessageList.Add(pItemMessage);
                             }
@@ -1518,33 +1518,33 @@ namespace VELRALIX.DerpOfDuty.Services
                     // Position is kept.
                     case ActionType.MOVE_OFFSETACTOR_TO_POSITION:
 
-                        CActor p_ofActor = pCLevel.FindActor(Int32.Parse(sParams[0]));
-                        Vector2 p_ofPosition = new Vector2();
+                        CActor pCOffsetActor = pCLevel.FindActor(Int32.Parse(sParams[0]));
+                        Vector2 vecOffset = new Vector2();
 
-                        if (p_ofActor != null)
+                        if (pCOffsetActor != null)
                         {
-                            v1.X = p_ofActor.Position.X;
-                            v1.Y = p_ofActor.Position.Y;
-                            p_ofPosition.X = p_ofActor.Offset.X;
-                            p_ofPosition.Y = p_ofActor.Offset.Y;
-                            v2.X = Int32.Parse(sParams[1]);
-                            v2.Y = Int32.Parse(sParams[2]);
+                            vecPosition.X = pCOffsetActor.Position.X;
+                            vecPosition.Y = pCOffsetActor.Position.Y;
+                            vecOffset.X = pCOffsetActor.Offset.X;
+                            vecOffset.Y = pCOffsetActor.Offset.Y;
+                            vecTarget.X = Int32.Parse(sParams[1]);
+                            vecTarget.Y = Int32.Parse(sParams[2]);
 
-                            float p_iAngleBetween3 = (float)CVectorUtility.CalculateAngleBetween(v1 + p_ofPosition, v2);
-                            float iDistanceTraveled3 = (float)CVectorUtility.CalculateDistance(v1 + p_ofPosition, v2);
-                            if (iDistanceTraveled3 <= Int32.Parse(sParams[3]))
+                            float fAngleBetween3 = (float)CVectorUtility.CalculateAngleBetween(vecPosition + vecOffset, vecTarget);
+                            float fDistance3 = (float)CVectorUtility.CalculateDistance(vecPosition + vecOffset, vecTarget);
+                            if (fDistance3 <= Int32.Parse(sParams[3]))
                             {
                                 // On arrival the offset becomes target minus position, so Position
                                 // + Offset lands exactly on the target.
-                                p_ofPosition = v2 - v1;
-                                p_ofActor.Offset = p_ofPosition;
+                                vecOffset = vecTarget - vecPosition;
+                                pCOffsetActor.Offset = vecOffset;
                                 pCCommand.SetComplete(true);
                             }
                             else
                             {
-                                p_ofPosition.X = p_ofPosition.X + ((float)Math.Sin(p_iAngleBetween3) * Int32.Parse(sParams[3]));
-                                p_ofPosition.Y = p_ofPosition.Y - ((float)Math.Cos(p_iAngleBetween3) * Int32.Parse(sParams[3]));
-                                p_ofActor.Offset = p_ofPosition;
+                                vecOffset.X = vecOffset.X + ((float)Math.Sin(fAngleBetween3) * Int32.Parse(sParams[3]));
+                                vecOffset.Y = vecOffset.Y - ((float)Math.Cos(fAngleBetween3) * Int32.Parse(sParams[3]));
+                                pCOffsetActor.Offset = vecOffset;
                             }
                         }
                         else
@@ -1555,13 +1555,13 @@ namespace VELRALIX.DerpOfDuty.Services
                     // left by MOVE_OFFSETACTOR_TO_POSITION.
                     case ActionType.MOVE_ACTOR_TO_POSITION:
 
-                        CActor p_pActor = pCLevel.FindActor(Int32.Parse(sParams[0]));
-                        if (p_pActor != null)
+                        CActor pCMovedActor = pCLevel.FindActor(Int32.Parse(sParams[0]));
+                        if (pCMovedActor != null)
                         {
-                            v1.X = Int32.Parse(sParams[1]);
-                            v1.Y = Int32.Parse(sParams[2]);
-                            p_pActor.Position = v1;
-                            p_pActor.Offset = Vector2.Zero;
+                            vecPosition.X = Int32.Parse(sParams[1]);
+                            vecPosition.Y = Int32.Parse(sParams[2]);
+                            pCMovedActor.Position = vecPosition;
+                            pCMovedActor.Offset = Vector2.Zero;
                             pCCommand.SetComplete(true);
                         }
                         else
