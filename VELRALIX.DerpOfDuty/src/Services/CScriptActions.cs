@@ -721,7 +721,7 @@ namespace VELRALIX.DerpOfDuty.Services
                             fCubeVanAngle -= 360;
                         pCLevel.GetPlayer().CubeVanAngle = fCubeVanAngle;                       
                         
-                        float fAngleBetween1 = (float)CVectorUtility.CalculateAngleBetween(vecPosition, vecTarget);
+                        float fAngleBetween1 = CVectorUtility.CalculateAngleBetween(vecPosition, vecTarget);
                         float fDistance1 = (float)CVectorUtility.CalculateDistance(vecPosition, vecTarget);
                         // Once the remaining distance is no more than one step, the van snaps
                         // exactly onto the target. This avoids overshooting and oscillating around
@@ -758,7 +758,7 @@ namespace VELRALIX.DerpOfDuty.Services
                             fBusAngle -= 360;
                         pCLevel.GetPlayer().BusAngle = fBusAngle;
 
-                        float fAngleBetween2 = (float)CVectorUtility.CalculateAngleBetween(vecPosition, vecTarget);
+                        float fAngleBetween2 = CVectorUtility.CalculateAngleBetween(vecPosition, vecTarget);
                         float fDistance2 = (float)CVectorUtility.CalculateDistance(vecPosition, vecTarget);
                         if (fDistance2 <= Int32.Parse(sParams[2]))
                         {
@@ -1530,7 +1530,7 @@ namespace VELRALIX.DerpOfDuty.Services
                             vecTarget.X = Int32.Parse(sParams[1]);
                             vecTarget.Y = Int32.Parse(sParams[2]);
 
-                            float fAngleBetween3 = (float)CVectorUtility.CalculateAngleBetween(vecPosition + vecOffset, vecTarget);
+                            float fAngleBetween3 = CVectorUtility.CalculateAngleBetween(vecPosition + vecOffset, vecTarget);
                             float fDistance3 = (float)CVectorUtility.CalculateDistance(vecPosition + vecOffset, vecTarget);
                             if (fDistance3 <= Int32.Parse(sParams[3]))
                             {
