@@ -87,7 +87,7 @@ namespace VELRALIX.DerpOfDuty.Views.Renderers
                         if (pCActor.RandomAlpha == true)
                         {
                             // All four channels are copied; the multiply below then scales
-                            // them together, so the actor fades rather than adds.
+                            // them together, so the actor fades.
                             m_pRandomAlphaColor.R = pWhiteColor.R;
                             m_pRandomAlphaColor.G = pWhiteColor.G;
                             m_pRandomAlphaColor.B = pWhiteColor.B;
