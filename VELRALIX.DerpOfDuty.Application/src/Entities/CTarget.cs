@@ -47,8 +47,8 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
             // Random direction in [-1,1] per axis, normalised to unit length so the drift speed is
             // 1 unit per Update. The length check avoids normalising a zero vector, which would
             // give NaN.
-            m_vecMovement.X = CRandonUtility.RandomBetween(-1, 1);
-            m_vecMovement.Y = CRandonUtility.RandomBetween(-1, 1);
+            m_vecMovement.X = CRandomUtility.RandomBetween(-1, 1);
+            m_vecMovement.Y = CRandomUtility.RandomBetween(-1, 1);
 
             if (m_vecMovement.Length() > 0)
             {
@@ -86,8 +86,8 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
             m_pSpriteSheetEnum = pCImage.SpriteSheet;
             m_pCCircleList = pCImage.CircleList;
             m_pCImage = pCImage;
-            m_vecMovement.X = CRandonUtility.RandomBetween(-1, 1);
-            m_vecMovement.Y = CRandonUtility.RandomBetween(-1, 1);
+            m_vecMovement.X = CRandomUtility.RandomBetween(-1, 1);
+            m_vecMovement.Y = CRandomUtility.RandomBetween(-1, 1);
             if (m_vecMovement.Length() > 0)
             {
                 m_vecMovement.Normalize();

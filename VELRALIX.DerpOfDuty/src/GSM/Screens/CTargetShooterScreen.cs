@@ -276,7 +276,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         {
             // The float from 1 to 9.999 is truncated, so the index lands on 1 through 9 and picks
             // one of the nine target names below.
-            int iIndex = (int)CRandonUtility.RandomBetween(1, 9.999f);
+            int iIndex = (int)CRandomUtility.RandomBetween(1, 9.999f);
 
             switch (iIndex)
             {
@@ -371,7 +371,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 {
                     // Truncating a value from 1 to 2.999 gives 1 or 2, so the called word steps
                     // forward or back through 1..3 on a coin flip.
-                    if ((int)CRandonUtility.RandomBetween(1, 2.999f) == 1)
+                    if ((int)CRandomUtility.RandomBetween(1, 2.999f) == 1)
                     {
                         // m_iTargetWord starts at 0, and the first call moves it to 1 or wraps it
                         // to 3. From then on it always stays in 1..3.

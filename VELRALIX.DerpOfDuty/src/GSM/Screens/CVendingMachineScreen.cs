@@ -338,7 +338,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                                 // The whole sequence is drawn afresh each round rather than
                                 // extended. The cast truncates, so each id from 151 to 155 is as
                                 // likely as the others.
-                                iValue = (int)CRandonUtility.RandomBetween(151, 155.999f);
+                                iValue = (int)CRandomUtility.RandomBetween(151, 155.999f);
 
                                 m_iButtonPressList.Add(iValue);
                             }

@@ -88,7 +88,7 @@ namespace VELRALIX.DerpOfDuty.Views.ParticleSystem
             // ensure we are starting from the beginning
             TimeSinceStart = 0.0f;
             // pick and orientation within (0, 2PI)
-            Rotation = CRandonUtility.RandomBetween(0.0f, MathHelper.TwoPi);
+            Rotation = CRandomUtility.RandomBetween(0.0f, MathHelper.TwoPi);
         }
 
         public void Update(float dt)

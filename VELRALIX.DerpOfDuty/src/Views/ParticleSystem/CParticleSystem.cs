@@ -107,7 +107,7 @@ namespace VELRALIX.DerpOfDuty.Views.ParticleSystem
 		/// </summary>
 		public void AddParticles(Vector2 vecWhere)
 		{
-			int iNumParticles = (int)CRandonUtility.RandomBetween(minNumParticles, maxNumParticles + 1);
+			int iNumParticles = (int)CRandomUtility.RandomBetween(minNumParticles, maxNumParticles + 1);
 
 			for (int i = 0; i < iNumParticles && m_pFreeParticleQueue.Count > 0; i++)
 			{
@@ -123,11 +123,11 @@ namespace VELRALIX.DerpOfDuty.Views.ParticleSystem
 		{
 			Vector2 vecDirection = PickRandomDirection();
 
-			float fSpeed = CRandonUtility.RandomBetween(minInitialSpeed, maxInitialSpeed);
-			float fAcceleration = CRandonUtility.RandomBetween(minAcceleration, maxAcceleration);
-			float fLifetime = CRandonUtility.RandomBetween(minLifetime, maxLifetime);
-			float fScale = CRandonUtility.RandomBetween(minScale, maxScale);
-			float fRotationSpeed = CRandonUtility.RandomBetween(minRotationSpeed, maxRotationSpeed);
+			float fSpeed = CRandomUtility.RandomBetween(minInitialSpeed, maxInitialSpeed);
+			float fAcceleration = CRandomUtility.RandomBetween(minAcceleration, maxAcceleration);
+			float fLifetime = CRandomUtility.RandomBetween(minLifetime, maxLifetime);
+			float fScale = CRandomUtility.RandomBetween(minScale, maxScale);
+			float fRotationSpeed = CRandomUtility.RandomBetween(minRotationSpeed, maxRotationSpeed);
 
 			p.Initialize(vecWhere, vecDirection * fSpeed, vecDirection * fAcceleration, fLifetime, fScale, fRotationSpeed);
 		}
@@ -137,7 +137,7 @@ namespace VELRALIX.DerpOfDuty.Views.ParticleSystem
 		/// </summary>
 		protected virtual Vector2 PickRandomDirection()
 		{
-			float fAngle = CRandonUtility.RandomBetween(0.0f, MathHelper.TwoPi);
+			float fAngle = CRandomUtility.RandomBetween(0.0f, MathHelper.TwoPi);
 
 			return new Vector2((float)Math.Cos(fAngle), (float)Math.Sin(fAngle));
 		}

@@ -53,7 +53,7 @@ namespace VELRALIX.DerpOfDuty.Views.ParticleSystem
         protected override Vector2 PickRandomDirection()
         {
             // 80 to 100 degrees keeps launches within 10 degrees of straight up.
-            float fAngle = CRandonUtility.RandomBetween( MathHelper.ToRadians(80), MathHelper.ToRadians(100) );
+            float fAngle = CRandomUtility.RandomBetween( MathHelper.ToRadians(80), MathHelper.ToRadians(100) );
 
             Vector2 vDirection = Vector2.Zero;
 
@@ -73,7 +73,7 @@ namespace VELRALIX.DerpOfDuty.Views.ParticleSystem
             base.InitializeParticle(p, where);
             // Added after the base call so the base initialization cannot overwrite it; 10 to 50
             // is always positive, so smoke drifts toward +X.
-            p.Acceleration.X += CRandonUtility.RandomBetween(10, 50);
+            p.Acceleration.X += CRandomUtility.RandomBetween(10, 50);
         }
 
     }

@@ -95,7 +95,7 @@ namespace VELRALIX.DerpOfDuty.Views.Renderers
 
                             // A new factor each frame makes the actor flicker; at 0 it is fully
                             // transparent.
-                            m_pRandomAlphaColor *= CRandonUtility.RandomBetween(0.0f, 1.0f);
+                            m_pRandomAlphaColor *= CRandomUtility.RandomBetween(0.0f, 1.0f);
 
                             pSpriteBatch.Draw(this.m_pCSpriteSheetTexture, pCActor.Position + pCActor.Offset, m_recTextureSource, m_pRandomAlphaColor, MathHelper.ToRadians(pCActor.Angle), m_vecOrigin, pCActor.Scale, SpriteEffects.None, 0.0f);
                         }

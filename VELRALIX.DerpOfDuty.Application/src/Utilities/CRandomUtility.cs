@@ -5,7 +5,7 @@ namespace VELRALIX.Utilities
     /// <summary>
     /// One shared random source for the game.
     /// </summary>
-    public static class CRandonUtility
+    public static class CRandomUtility
     {
         static Random m_pRandom = new Random();
 
