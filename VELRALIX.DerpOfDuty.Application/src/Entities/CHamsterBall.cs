@@ -80,7 +80,7 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
             return m_enumDirection;
         }
 
-        public int GetAnitmationFrame()
+        public int GetAnimationFrame()
         {
             return m_iFrame;
         }

@@ -915,8 +915,8 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     case DirectionType.Right:
                         // Avatar origin is centred horizontally and two pixels above the frame's
                         // bottom, so the position marks the feet.
-                        m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnitmationFrame()].Width * 0.5f);
-                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnitmationFrame()].Height - 2);
+                        m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnimationFrame()].Width * 0.5f);
+                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnimationFrame()].Height - 2);
 
                         if (pCPlayer.MountedSheep && pCPlayer.EnableSheep)
                         {
@@ -924,12 +924,12 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         }
                         else
                         {
-                            pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnitmationFrame()], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
+                            pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnimationFrame()], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
                         }
                         break;
                     case DirectionType.Left:
-                        m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnitmationFrame()].Width * 0.5f);
-                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnitmationFrame()].Height - 2);
+                        m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnimationFrame()].Width * 0.5f);
+                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnimationFrame()].Height - 2);
 
                         if (pCPlayer.MountedSheep && pCPlayer.EnableSheep)
                         {
@@ -937,22 +937,22 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         }
                         else
                         {
-                            pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnitmationFrame()], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.FlipHorizontally, 0.0f);
+                            pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnimationFrame()], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.FlipHorizontally, 0.0f);
                         }
                         break;
                     case DirectionType.Up:
                         // Up and down use the climbing frames, which sit four slots after the
                         // walking frames (5 to 8 against 1 to 4).
-                        m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnitmationFrame() + 4].Width * 0.5f);
-                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnitmationFrame() + 4].Height - 2);
+                        m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Width * 0.5f);
+                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Height - 2);
 
-                        pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnitmationFrame() + 4], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
+                        pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
                         break;
                     case DirectionType.Down:
-                        m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnitmationFrame() + 4].Width * 0.5f);
-                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnitmationFrame() + 4].Height - 2);
+                        m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Width * 0.5f);
+                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Height - 2);
 
-                        pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnitmationFrame() + 4], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
+                        pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
                         break;
                 }
             }
@@ -964,8 +964,8 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 switch (pCPlayer.GetDirection())
                 {
                     case DirectionType.Right:
-                        m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnitmationFrame()].Width * 0.5f);
-                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnitmationFrame()].Height - 2);
+                        m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnimationFrame()].Width * 0.5f);
+                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnimationFrame()].Height - 2);
 
                         if (pCPlayer.MountedSheep && pCPlayer.EnableSheep)
                         {
@@ -974,12 +974,12 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         }
                         else
                         {
-                            pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnitmationFrame()], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
+                            pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnimationFrame()], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
                         }
                         break;
                     case DirectionType.Left:
-                        m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnitmationFrame()].Width * 0.5f);
-                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnitmationFrame()].Height - 2);
+                        m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnimationFrame()].Width * 0.5f);
+                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnimationFrame()].Height - 2);
 
                         if (pCPlayer.MountedSheep && pCPlayer.EnableSheep)
                         {
@@ -988,20 +988,20 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         }
                         else
                         {
-                            pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnitmationFrame()], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.FlipHorizontally, 0.0f);
+                            pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnimationFrame()], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.FlipHorizontally, 0.0f);
                         }
                         break;
                     case DirectionType.Up:
-                        m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnitmationFrame() + 4].Width * 0.5f);
-                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnitmationFrame() + 4].Height - 2);
+                        m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Width * 0.5f);
+                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Height - 2);
 
-                        pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnitmationFrame() + 4], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
+                        pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
                         break;
                     case DirectionType.Down:
-                        m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnitmationFrame() + 4].Width * 0.5f);
-                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnitmationFrame() + 4].Height - 2);
+                        m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Width * 0.5f);
+                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Height - 2);
 
-                        pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnitmationFrame() + 4], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
+                        pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
                         break;
                 }
             } // End segmented condition
@@ -1085,8 +1085,8 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     SpriteEffects.None, 
                     0.0f);
 
-                vecOrigin.X = ((Single)m_recHamsterBallSource[pCHamsterBall.GetAnitmationFrame()].Width * 0.5f);
-                vecOrigin.Y = (Int32)((Single)m_recHamsterBallSource[pCHamsterBall.GetAnitmationFrame()].Height - 11);
+                vecOrigin.X = ((Single)m_recHamsterBallSource[pCHamsterBall.GetAnimationFrame()].Width * 0.5f);
+                vecOrigin.Y = (Int32)((Single)m_recHamsterBallSource[pCHamsterBall.GetAnimationFrame()].Height - 11);
 
                 vecPosition.X = vecScrollPosition.X + (m_pTrailerParkTexture.Width * 0.5f) + pCHamsterBall.Position.X;
                 vecPosition.Y = pCHamsterBall.Position.Y;
@@ -1098,7 +1098,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     pSpriteBatch.Draw(
                         pTexture, 
                         vecPosition, 
-                        m_recHamsterBallSource[pCHamsterBall.GetAnitmationFrame()], 
+                        m_recHamsterBallSource[pCHamsterBall.GetAnimationFrame()], 
                         pTintColor, 
                         0.0f, 
                         vecOrigin, 
@@ -1111,7 +1111,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     pSpriteBatch.Draw(
                         pTexture, 
                         vecPosition, 
-                        m_recHamsterBallSource[pCHamsterBall.GetAnitmationFrame()], 
+                        m_recHamsterBallSource[pCHamsterBall.GetAnimationFrame()], 
                         pTintColor, 
                         0.0f, 
                         vecOrigin, 

@@ -5,7 +5,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 	{
 		/// <summary>
 		/// Slots of the hamster ball source rectangles. Frames1 to Frames4 are 1 to 4 because the
-		/// same array is also indexed by CHamsterBall.GetAnitmationFrame(), which runs 1 to 4.
+		/// same array is also indexed by CHamsterBall.GetAnimationFrame(), which runs 1 to 4.
 		/// </summary>
 		Background = 0,
 		Frames1 = 1,
