@@ -130,7 +130,7 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
             {
                 foreach (CCircle pCCircle in m_pCImage.CircleList)
                 {
-                    if (CVectorUtility.BoundingCircle(pCCircle.GetTransformedPosition(), (int)((float)pCCircle.GetRadius() ), vecPosition, 1))
+                    if (CVectorUtility.BoundingCircle(pCCircle.GetTransformedPosition(), pCCircle.GetRadius(), vecPosition, 1))
                     {
                         return true;
                     }
@@ -148,7 +148,7 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
             {
                 foreach (CCircle pCCircle in m_pCImage.CircleList)
                 {
-                    if (CVectorUtility.BoundingCircle(pCCircle.GetTransformedPosition(), (int)((float)pCCircle.GetRadius() * fScale), vecPosition, 1))
+                    if (CVectorUtility.BoundingCircle(pCCircle.GetTransformedPosition(), (int)(pCCircle.GetRadius() * fScale), vecPosition, 1))
                     {
                         return true;
                     }

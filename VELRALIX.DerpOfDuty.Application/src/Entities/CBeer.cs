@@ -83,7 +83,7 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
                 {
                     foreach (CCircle pCCircle in m_pCImage.CircleList)
                     {
-                        if (CVectorUtility.BoundingCircle(pCCircle.GetTransformedPosition(), (int)((float)pCCircle.GetRadius() * m_fScale), vecPosition, 1))
+                        if (CVectorUtility.BoundingCircle(pCCircle.GetTransformedPosition(), (int)(pCCircle.GetRadius() * m_fScale), vecPosition, 1))
                         {
                             m_bVisible = false;
                             return true;

@@ -597,8 +597,8 @@ namespace VELRALIX.DerpOfDuty.Application.Factory
                 // OID gives null and the Add call fails. Each link is added in both directions.
                 foreach (CConnectionXml pCConnectionXml in pCMapXml.GetConnectionList())
                 {
-                    CLocation pCLocation1 = pCMap.FindLocationByOID((int)pCConnectionXml.m_iOID1);
-                    CLocation pCLocation2 = pCMap.FindLocationByOID((int)pCConnectionXml.m_iOID2);
+                    CLocation pCLocation1 = pCMap.FindLocationByOID(pCConnectionXml.m_iOID1);
+                    CLocation pCLocation2 = pCMap.FindLocationByOID(pCConnectionXml.m_iOID2);
 
                     pCLocation1.ConnectedLocationList.Add(pCLocation2);
                     pCLocation2.ConnectedLocationList.Add(pCLocation1);
