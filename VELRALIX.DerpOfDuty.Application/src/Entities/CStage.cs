@@ -117,14 +117,14 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
         /// scanned from highest DrawOrder down, ties broken by lower OID first, so a covered actor
         /// never reacts.
         /// </summary>
-        public bool OnHover(Vector2 vecPosistion)
+        public bool OnHover(Vector2 vecPosition)
         {
             CLevel pCLevel = CModelLocator.GetLevel();
 
             var order = m_pCActorList.OrderByDescending(element => element.DrawOrder).ThenBy(element => element.OID);
             foreach (CActor pCActor in order)
             {
-                if (pCActor.Intersects(vecPosistion, pCActor.Scale))
+                if (pCActor.Intersects(vecPosition, pCActor.Scale))
                 {
                     if (pCActor.Enabled == true)
                     {
@@ -147,7 +147,7 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
         /// Returns the topmost enabled actor under the point, or null. Disabled actors are skipped,
         /// so a click can pass through them to actors beneath.
         /// </summary>
-        public CActor OnClick(Vector2 vecPosistion)
+        public CActor OnClick(Vector2 vecPosition)
         {
             CActor pClickedActor = null;
 
@@ -162,7 +162,7 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
                     pCircle.CalcTransformedPosition(pCActor.Position + pCActor.Offset, MathHelper.ToRadians(pCActor.Angle), pCActor.Scale);
                 }
 
-                if (pCActor.Intersects(vecPosistion, pCActor.Scale))
+                if (pCActor.Intersects(vecPosition, pCActor.Scale))
                 {
                     if (pCActor.Enabled == true)
                     {
