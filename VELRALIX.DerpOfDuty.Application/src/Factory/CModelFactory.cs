@@ -38,7 +38,7 @@ namespace VELRALIX.DerpOfDuty.Application.Factory
         /// <summary>
         /// Object Identifier, determines where player should start-off.
         /// </summary>
-        private int g_iInitialLocationOID = 20;
+        private int m_iInitialLocationOID = 20;
 
         #endregion
 
@@ -624,7 +624,7 @@ namespace VELRALIX.DerpOfDuty.Application.Factory
                 pCLevel.SetPlayer(pCPlayer);
                 // The player starts at location 20 on the selected map. If that map has no such
                 // location, Location gets whatever FindLocationByOID returns for a miss.
-                pCLevel.GetPlayer().Location = pCLevel.SelectedMap.FindLocationByOID(g_iInitialLocationOID);
+                pCLevel.GetPlayer().Location = pCLevel.SelectedMap.FindLocationByOID(m_iInitialLocationOID);
 
                 // Create script.
                 pCLevel.ScriptCommandList = new List<CCommand>();
