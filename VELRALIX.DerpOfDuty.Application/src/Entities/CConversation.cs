@@ -125,18 +125,18 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
 
         public CLine GetLineByOid(int iOID)
         {
-            var pCLine = null as CLine;
+            CLine pCLineFound = null;
             
-            foreach(CLine pCLine2 in m_pCLineList)
+            foreach(CLine pCLine in m_pCLineList)
             {
-                if (pCLine2.OID == iOID)
+                if (pCLine.OID == iOID)
                 {
-                    pCLine = pCLine2;
+                    pCLineFound = pCLine;
                     break;
                 }
             }
 
-            return pCLine;
+            return pCLineFound;
         }
 
         public CLine GetCurrentLine()
