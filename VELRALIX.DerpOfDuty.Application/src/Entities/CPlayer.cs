@@ -403,8 +403,6 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
                 fAngleTo = fAngleTo + MathHelper.ToRadians(360);
             }
 
-            float fValue = MathHelper.ToDegrees(fAngleTo);
-            
             // Within 5 degrees of straight up or down counts as a ladder climb. The sheep cannot
             // climb, so a mounted player leaves it at the foot of the ladder.
             if (Math.Abs(CVectorUtility.CalculateAngleDifference(fAngleTo, 0)) < MathHelper.ToRadians(5))
