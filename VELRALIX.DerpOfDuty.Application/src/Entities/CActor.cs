@@ -166,7 +166,7 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
             pClonedActor.Enabled = pCActor.Enabled;
             pClonedActor.RandomAlpha = pCActor.RandomAlpha;
             pClonedActor.m_vecPosition = new Vector2() { X= pCActor.m_vecPosition.X, Y = pCActor.m_vecPosition.Y};
-            pClonedActor.m_vecOffset = new Vector2() { X = pCActor.m_vecOffset.X, Y = pCActor.m_vecOffset.Y }; ;
+            pClonedActor.m_vecOffset = new Vector2() { X = pCActor.m_vecOffset.X, Y = pCActor.m_vecOffset.Y };
             pClonedActor.Image = pCActor.Image;
             pClonedActor.InventoryImage = pCActor.InventoryImage;
             pClonedActor.DrawOrder = pCActor.m_iDrawOrder;
