@@ -199,7 +199,7 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
             {
                 // About 1/15 per Update, so alpha goes from 1 to 0 in roughly 15 updates. Alpha is
                 // not clamped and keeps going negative.
-                m_fAlpha -= 0.066666700000000f;
+                m_fAlpha -= 0.0666667f;
             }
         }
     }
