@@ -484,7 +484,7 @@ namespace VELRALIX.DerpOfDuty.Application.Containers
             // dereferenced here.
             m_pCPlayer.Initialize();
 
-            // Create the separte big head list
+            // Create the separate big head list
             CBigHead pCBigHead;
             // Each call adds two more entries to the big head list. The list is never cleared
             // here, so calling Initialize again makes it grow.

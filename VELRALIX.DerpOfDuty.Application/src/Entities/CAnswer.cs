@@ -20,7 +20,7 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
         #endregion Variables
 
         #region Constructors
-        // Cosntructor for constructing a CAnswer entity.
+        // Constructor for constructing a CAnswer entity.
         public CAnswer()
         {}
         #endregion Constructors
@@ -75,7 +75,7 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
         {
             return m_bIsComplete;
         }
-        // This method sets the comlete status of the script container.
+        // This method sets the complete status of the script container.
         public void SetComplete(bool bStatus)
         {
             m_bIsComplete = bStatus;

@@ -16,7 +16,7 @@ namespace VELRALIX.DerpOfDuty.Application.Entities
         #endregion Variables
 
         #region Constructors
-        // Cosntructor for constructing a message entity.
+        // Constructor for constructing a message entity.
         public CMessage()
         { }
         #endregion Constructors
