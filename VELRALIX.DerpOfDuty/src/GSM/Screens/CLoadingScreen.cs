@@ -17,7 +17,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         private CLoadingScreen(CScreenManager screenManager, bool loadingIsSlow, IGameScreen[] screensToLoad)
         {
             m_bLoadingIsSlow = loadingIsSlow;
-            m_pCGameSreenListToLoad = screensToLoad;
+            m_pCGameScreenListToLoad = screensToLoad;
 
             TransitionOnTime = TimeSpan.FromSeconds(0.0);
         }
@@ -29,9 +29,9 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         {
             // Every current screen is asked to exit. The loader waits until they have all gone
             // before adding the new screens.
-            IGameScreen[] pGameSreenList = pCScreenManager.GetScreens();
+            IGameScreen[] pGameScreenList = pCScreenManager.GetScreens();
 
-            foreach (IGameScreen pCScreen in pGameSreenList)
+            foreach (IGameScreen pCScreen in pGameScreenList)
             {
                 pCScreen.ExitScreen();
             }
@@ -60,7 +60,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 ScreenManager.RemoveScreen(this);
 
                 // Null entries are skipped, so callers may pass optional screens.
-                foreach (IGameScreen pCGameScreen in m_pCGameSreenListToLoad)
+                foreach (IGameScreen pCGameScreen in m_pCGameScreenListToLoad)
                 {
                     if (pCGameScreen != null)
                     {
@@ -107,7 +107,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         private bool m_bLoadingIsSlow;
         private bool m_bOtherScreensAreGone;
 
-        private IGameScreen[] m_pCGameSreenListToLoad;
+        private IGameScreen[] m_pCGameScreenListToLoad;
 
         Rectangle m_recViewport = new Rectangle(0, 0, 1280, 720);
     }
