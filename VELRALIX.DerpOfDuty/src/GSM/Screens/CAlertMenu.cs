@@ -149,7 +149,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
         private void DrawMenu(GameTime pGameTime)
         {
-            SpriteBatch pSpritBatchch = ScreenManager.SpriteBatch;
+            SpriteBatch pSpriteBatch = ScreenManager.SpriteBatch;
 
             Vector2 vecPosition = new Vector2();
             Color blackBgColor = new Color(0, 0, 0) * TransitionAlpha;
@@ -174,7 +174,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
             Vector2 vecOffset = new Vector2(0, pControllerButtonRectangle.Height);
 
-            pSpritBatchch.Draw(pControllerButtonTexture2D, vecPosition, pControllerButtonRectangle, whiteBgColor, 0, vecOffset, 1, SpriteEffects.None, 0);
+            pSpriteBatch.Draw(pControllerButtonTexture2D, vecPosition, pControllerButtonRectangle, whiteBgColor, 0, vecOffset, 1, SpriteEffects.None, 0);
 
             vecPosition.X = vecPosition.X + pControllerButtonRectangle.Width + 5;
 
@@ -183,8 +183,8 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             // the icon's top.
             vecOffset = new Vector2(0, pControllerButtonRectangle.Height - ((pControllerButtonRectangle.Height - pSpriteFont.LineSpacing) / 2f));
 
-            pSpritBatchch.DrawString(pSpriteFont, "DONE", vecPosition + new Vector2(1f, 1f), blackBgColor, 0, vecOffset, 1, SpriteEffects.None, 0);
-            pSpritBatchch.DrawString(pSpriteFont, "DONE", vecPosition, whiteBgColor, 0, vecOffset, 1, SpriteEffects.None, 0);
+            pSpriteBatch.DrawString(pSpriteFont, "DONE", vecPosition + new Vector2(1f, 1f), blackBgColor, 0, vecOffset, 1, SpriteEffects.None, 0);
+            pSpriteBatch.DrawString(pSpriteFont, "DONE", vecPosition, whiteBgColor, 0, vecOffset, 1, SpriteEffects.None, 0);
         }
         #endregion
     }
