@@ -207,13 +207,13 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             // the movement slow down as it nears the end).
 
             // The menu title is vertically centred on its position.
-			Vector2 pMenuTitleOrgin 			= pSpriteFont.MeasureString( menuTitle ) / 2;			
+			Vector2 pMenuTitleOrigin 			= pSpriteFont.MeasureString( menuTitle ) / 2;			
 		 		   // X origin 0 left-aligns the title on its position; the Y origin keeps it
 		 		   // vertically centred there.
-		 		   pMenuTitleOrgin.X 		    = 0;
+		 		   pMenuTitleOrigin.X 		    = 0;
 			
 			Color pFGColor 				     	= new Color( 94, 104, 164 ) * TransitionAlpha;
-			float pMenuTitleSize 				= 1.25f;
+			float fMenuTitleSize 				= 1.25f;
                         
             if( ScreenState == ScreenState.TransitionOn )
 			{
@@ -226,7 +226,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 			}
 						
             // Draw the menu title.
-			pSpriteBatch.DrawString( pSpriteFont, menuTitle, pMenuEntryStartPosition, pFGColor, 0, pMenuTitleOrgin, pMenuTitleSize, SpriteEffects.None, 0f );
+			pSpriteBatch.DrawString( pSpriteFont, menuTitle, pMenuEntryStartPosition, pFGColor, 0, pMenuTitleOrigin, fMenuTitleSize, SpriteEffects.None, 0f );
 		}
 		
 		#region Values
