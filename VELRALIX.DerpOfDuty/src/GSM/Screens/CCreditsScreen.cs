@@ -169,13 +169,13 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 			
 			// X origin at half the logo width centres the logo on the screen middle; Y origin 0
 			// keeps its top edge on the cursor.
-			Vector2 pOrgin = new Vector2( pLogo.Width * 0.5f, 0 );
+			Vector2 pOrigin = new Vector2( pLogo.Width * 0.5f, 0 );
 			
 			// Make the background black.
 			pSpriteBatch.Draw( m_pSpriteSheetTexture, new Rectangle( 0, 0, m_pViewport.Width, m_pViewport.Height ), pBlackQuad, pBlackColor );	
 
 			// Draw the logo
-			pSpriteBatch.Draw( m_pSpriteSheetTexture, pScrollingCursorPosition, pLogo, pWhiteColor, 0.0f, pOrgin, 1.0f, SpriteEffects.None, 0.0f );
+			pSpriteBatch.Draw( m_pSpriteSheetTexture, pScrollingCursorPosition, pLogo, pWhiteColor, 0.0f, pOrigin, 1.0f, SpriteEffects.None, 0.0f );
 			
 			// Website address.
 			pScrollingCursorPosition.Y += ( pLogo.Height + ( pSpriteFont.LineSpacing * 1.0f ) );
