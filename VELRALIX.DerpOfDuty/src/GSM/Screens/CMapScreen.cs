@@ -41,7 +41,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
         private Texture2D m_pMapTexture;
 
-        private Rectangle m_recLocationMarket = new Rectangle();
+        private Rectangle m_recLocationMarker = new Rectangle();
 
         private Rectangle m_recButtonLB = new Rectangle();
         private Rectangle m_recButtonRB = new Rectangle();
@@ -96,7 +96,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
             CSpriteSheet pCSpriteSheet = pGame.Content.Load<CSpriteSheet>(@"Sprite Sheets\Gui");
             m_pTexture = pCSpriteSheet.GetTexture();
-            m_recLocationMarket = pCSpriteSheet.SourceRectangle("Hud - Head - Cross");
+            m_recLocationMarker = pCSpriteSheet.SourceRectangle("Hud - Head - Cross");
             m_recButtonLB = pCSpriteSheet.SourceRectangle("Button-LB");
             m_recButtonRB = pCSpriteSheet.SourceRectangle("Button-RB");
 
@@ -121,9 +121,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
         public override void  HandleInput(CInputState pCInputState)
         {
-            // This local hides the field of the same name, so the rest of the method uses the
-            // index read on this call.
-            PlayerIndex m_pPlayerIndex = CServiceLocator.GetPlayerIndex();
+            PlayerIndex pPlayerIndex = CServiceLocator.GetPlayerIndex();
 
             Viewport pViewport = this.ScreenManager.GraphicsDevice.Viewport;
 
@@ -134,7 +132,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             #region GamePad ThumbStick
 
             #region [ Left ]
-            if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].ThumbSticks.Left.X < -0.4f)
+            if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.X < -0.4f)
             {
                 // Scrolling moves 8 pixels per update with no delay, and while the left stick is
                 // tilted sideways none of the delayed branches below run.
@@ -149,7 +147,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     m_vecPosition.X = -m_pMapTexture.Width * 0.5f + pViewport.Width * 0.5f;
                 }
             }
-            else if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].ThumbSticks.Left.X > 0.4f)
+            else if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.X > 0.4f)
             {
                 m_vecPosition.X += 8;
 
@@ -161,11 +159,11 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             else if (m_tsDialogDelay >= TimeSpan.FromMilliseconds(100))
             {
                 #region [ Buttons ]
-                if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].Buttons.LeftShoulder == ButtonState.Pressed)
+                if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].Buttons.LeftShoulder == ButtonState.Pressed)
                 {
                     m_tsDialogDelay = TimeSpan.Zero;
                 }
-                else if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].Buttons.RightShoulder == ButtonState.Pressed)
+                else if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].Buttons.RightShoulder == ButtonState.Pressed)
                 {
                     m_tsDialogDelay = TimeSpan.Zero;
                 }
@@ -174,7 +172,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 #region [ Move Location ]
                 #region [ Right ]
 
-                else if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].ThumbSticks.Right.X < -0.4f)
+                else if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Right.X < -0.4f)
                 {
                     // Location X is stored relative to the map's horizontal centre, so it is
                     // clamped to plus or minus half the map width. Y is in screen pixels, clamped
@@ -190,7 +188,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
                     m_tsDialogDelay = TimeSpan.Zero;                    
                 }
-                else if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].ThumbSticks.Right.X > 0.4f)
+                else if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Right.X > 0.4f)
                 {
                     vecNewLocation = m_pCLocation.Position + new Vector2(m_iPixelSpeed, 0);
 
@@ -206,7 +204,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 #endregion
 
                 #region [ Down ]
-                else if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].ThumbSticks.Right.Y < -0.4f)
+                else if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Right.Y < -0.4f)
                 {
                     // Thumbstick Y is positive when pushed up, while screen Y grows downward, so a
                     // downward push adds to Y.
@@ -225,7 +223,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
                 #region [ Up ]
 
-                else if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].ThumbSticks.Right.Y > 0.4f)
+                else if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Right.Y > 0.4f)
                 {
                     vecNewLocation = m_pCLocation.Position + new Vector2(0, -m_iPixelSpeed);
 
@@ -242,11 +240,11 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 #endregion
 
                 #region [ Up/Down ]
-                else if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].ThumbSticks.Left.Y < -0.4f)
+                else if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.Y < -0.4f)
                 {
                     m_tsDialogDelay = TimeSpan.Zero;
                 }
-                else if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].ThumbSticks.Left.Y > 0.4f)
+                else if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.Y > 0.4f)
                 {
                     m_tsDialogDelay = TimeSpan.Zero;
                 }
@@ -263,11 +261,11 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             #region GamePad Buttons
 
             #region [ GamePad Buttons B ]
-            if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].Buttons.B == ButtonState.Pressed)
+            if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].Buttons.B == ButtonState.Pressed)
             {
                 // Acts only on the press edge, where the button was released last frame, so
                 // holding B exits once rather than on every frame.
-                if (pCInputState.LastGamePadStates[(int)m_pPlayerIndex].Buttons.B == ButtonState.Released)
+                if (pCInputState.LastGamePadStates[(int)pPlayerIndex].Buttons.B == ButtonState.Released)
                 {
                     ExitScreen();
                 }
@@ -277,9 +275,9 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
             #region [ GamePad Buttons A ]
             // A exits the same way as B, so the map can be dismissed with either button.
-            if (pCInputState.CurrentGamePadStates[(int)m_pPlayerIndex].Buttons.A == ButtonState.Pressed)
+            if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].Buttons.A == ButtonState.Pressed)
             {
-                if (pCInputState.LastGamePadStates[(int)m_pPlayerIndex].Buttons.A == ButtonState.Released)
+                if (pCInputState.LastGamePadStates[(int)pPlayerIndex].Buttons.A == ButtonState.Released)
                 {
                     ExitScreen();
                 }
@@ -415,7 +413,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
                 // The marker is drawn around its centre at one fifth scale, so Position is the
                 // centre of the cross.
-                spriteBatch.Draw(m_pTexture, position, m_recLocationMarket, color, 0, new Vector2(m_recLocationMarket.Width, m_recLocationMarket.Height) * 0.5f, 0.2f, SpriteEffects.None, 0f);
+                spriteBatch.Draw(m_pTexture, position, m_recLocationMarker, color, 0, new Vector2(m_recLocationMarker.Width, m_recLocationMarker.Height) * 0.5f, 0.2f, SpriteEffects.None, 0f);
             }
             #endregion
 
