@@ -57,7 +57,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         private Rectangle[] m_recSheepSource            = new Rectangle[9];
         private Rectangle[] m_recHamsterBallSource      = new Rectangle[7];
         private Rectangle m_recLightsOverlay            = new Rectangle();
-        private Rectangle m_recLocationMarket           = new Rectangle();
+        private Rectangle m_recLocationMarker           = new Rectangle();
         private Rectangle m_recPaddleLockSource         = new Rectangle();
         private Rectangle m_recCubeVan                  = new Rectangle();
         private Rectangle m_recCubeVanTire              = new Rectangle();
@@ -75,7 +75,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         CLevel m_pCLevel = null;
 
         private CTruck m_pCTruck                        = new CTruck();
-        private DirectionType m_DirectionEmum               = DirectionType.Right;
+        private DirectionType m_DirectionEnum               = DirectionType.Right;
 
         #endregion
 
@@ -168,7 +168,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             m_recBus = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(SpriteSheetEnum.DODAtlas, "Bus");
             m_recBusTire = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(SpriteSheetEnum.DODAtlas, "Bus-Tire");
 
-            m_recLocationMarket = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(SpriteSheetEnum.DODAtlas, "Hud - Head - Cross");
+            m_recLocationMarker = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(SpriteSheetEnum.DODAtlas, "Hud - Head - Cross");
             m_recPaddleLockSource = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(SpriteSheetEnum.DODAtlas, "Paddle.Lock");
 
             // The previous level is unregistered before the editor data is loaded, so
@@ -560,22 +560,22 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
                 // The padlock swings one degree per update between -45 and 45 degrees, so one full
                 // swing back and forth takes 180 updates.
-                if(m_DirectionEmum == DirectionType.Right)
+                if(m_DirectionEnum == DirectionType.Right)
                 {
                     m_fPaddleLockAngle += 1.0f;
                     
                     if(m_fPaddleLockAngle >= 45.0f)
                     {
-                        m_DirectionEmum = DirectionType.Left;
+                        m_DirectionEnum = DirectionType.Left;
                     }
                 }
-                else if (m_DirectionEmum == DirectionType.Left)
+                else if (m_DirectionEnum == DirectionType.Left)
                 {
                     m_fPaddleLockAngle -= 1.0f;
 
                     if (m_fPaddleLockAngle <= -45.0f)
                     {
-                        m_DirectionEmum = DirectionType.Right;
+                        m_DirectionEnum = DirectionType.Right;
                     }
                 }
             } // End Active Screen Condition
@@ -850,10 +850,10 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 pSpriteBatch.Draw(
                     m_pGuiTexture,
                     m_vecPosition,
-                    m_recLocationMarket,
+                    m_recLocationMarker,
                     Color.White * TransitionAlpha,
                     0.0f,
-                    new Vector2(m_recLocationMarket.Width, m_recLocationMarket.Height) * 0.5f,
+                    new Vector2(m_recLocationMarker.Width, m_recLocationMarker.Height) * 0.5f,
                     0.2f,
                     SpriteEffects.None,
                     0.0f);
@@ -1056,8 +1056,8 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             Viewport pCViewport = ScreenManager.GraphicsDevice.Viewport;
             Vector2 vecOrigin = new Vector2();
             Vector2 vecPosition = new Vector2();
-            CLevel m_pCLevel = CModelLocator.GetLevel();
-            CPlayer pPlayer = m_pCLevel.GetPlayer();
+            CLevel pCLevel = CModelLocator.GetLevel();
+            CPlayer pPlayer = pCLevel.GetPlayer();
             CHamsterBall pCHamsterBall = pPlayer.HamsterBall;
 
             if (pCHamsterBall.Visible)
