@@ -26,7 +26,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         private Rectangle m_recCrosshairSource = new Rectangle();
         private Rectangle m_recBulletSource = new Rectangle();
         private Rectangle[] m_recTargetSource = new Rectangle[9];
-        private Rectangle m_recSpeechBallon = new Rectangle();
+        private Rectangle m_recSpeechBalloon = new Rectangle();
         private Rectangle m_recVikki = new Rectangle();
 
         // TIMER DELAYS
@@ -131,7 +131,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             this.m_recTargetSource[7] = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(SpriteSheetEnum.TargetShooter, "Nikki.Target");
             this.m_recTargetSource[8] = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(SpriteSheetEnum.TargetShooter, "Zamboni.Target");
 
-            this.m_recSpeechBallon = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(SpriteSheetEnum.TargetShooter, "Speech.Balloon");
+            this.m_recSpeechBalloon = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(SpriteSheetEnum.TargetShooter, "Speech.Balloon");
             this.m_recVikki = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(SpriteSheetEnum.Girl, "Vikki-Wearing.Black");
 
             // RESET LAST ELAPSED TIME
@@ -163,15 +163,15 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         {
             CLevel pCLevel;
             CPlayer pCPlayer;
-            PlayerIndex iPlayerIndex;
+            PlayerIndex pPlayerIndex;
             CBullet pCBullet;
 
             pCLevel = CModelLocator.GetLevel();
             pCPlayer = pCLevel.GetPlayer();
-            iPlayerIndex = CServiceLocator.GetPlayerIndex();
+            pPlayerIndex = CServiceLocator.GetPlayerIndex();
 
             // EXIT TO PAUSE
-            if (pCInputState.PauseGame(iPlayerIndex) == true)
+            if (pCInputState.PauseGame(pPlayerIndex) == true)
             {
                 // The voice-over is paused before the pause menu is pushed so that it does not
                 // keep playing underneath it.
@@ -180,7 +180,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             }
 
             // FIRE TO BULLET
-            else if (pCInputState.IsMenuSelect(iPlayerIndex) == true && m_tsMiniGameTimer > TimeSpan.Zero)
+            else if (pCInputState.IsMenuSelect(pPlayerIndex) == true && m_tsMiniGameTimer > TimeSpan.Zero)
             {
                 pCBullet = new CBullet(this.m_vecMousePosition);
                 pCBullet.Initialize();
@@ -190,16 +190,16 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             }
 
             // CALL IT OFF
-            else if (pCInputState.IsMenuCancel(iPlayerIndex) == true)
+            else if (pCInputState.IsMenuCancel(pPlayerIndex) == true)
             {
             }
 
             else
             {
                 // MOVE MOUSE CURSOR HORIZONTAL
-                if (pCInputState.CurrentGamePadStates[(int)iPlayerIndex].ThumbSticks.Left.X > c_fUniformScale || pCInputState.CurrentGamePadStates[(int)iPlayerIndex].ThumbSticks.Left.X < -c_fUniformScale)
+                if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.X > c_fUniformScale || pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.X < -c_fUniformScale)
                 {
-                    m_vecMousePosition.X += pCInputState.CurrentGamePadStates[(int)iPlayerIndex].ThumbSticks.Left.X * 8;
+                    m_vecMousePosition.X += pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.X * 8;
 
                     // The crosshair is kept inside the 1280x720 area, less the size of its sprite.
                     if (this.m_vecMousePosition.X > 1280 - this.m_recCrosshairSource.Width)
@@ -213,11 +213,11 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 }
 
                 // MOVE MOUSE CURSOR VERTICAL
-                if (pCInputState.CurrentGamePadStates[(int)iPlayerIndex].ThumbSticks.Left.Y < -c_fUniformScale || pCInputState.CurrentGamePadStates[(int)iPlayerIndex].ThumbSticks.Left.Y > c_fUniformScale)
+                if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.Y < -c_fUniformScale || pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.Y > c_fUniformScale)
                 {
                     // Stick up is positive Y while screen Y grows downward, so the value is
                     // subtracted.
-                    m_vecMousePosition.Y -= pCInputState.CurrentGamePadStates[(int)iPlayerIndex].ThumbSticks.Left.Y * 8;
+                    m_vecMousePosition.Y -= pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.Y * 8;
 
                     if (this.m_vecMousePosition.Y > 720 - this.m_recCrosshairSource.Height)
                     {
@@ -598,10 +598,10 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
             if (!this.m_bGameOver)
             {
-                // DRAW THE SPEECH BALLON
-                vecOrigin.X = this.m_recSpeechBallon.Width * 0.5f;
-                vecOrigin.Y = this.m_recSpeechBallon.Height * 0.5f;
-                pSpriteBatch.Draw(this.m_pTargetShooterTexture, this.m_pCStage.FindActor("Vikki").Position + new Vector2(120, -220), this.m_recSpeechBallon, Color.White * base.TransitionAlpha, 0, vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
+                // DRAW THE SPEECH BALLOON
+                vecOrigin.X = this.m_recSpeechBalloon.Width * 0.5f;
+                vecOrigin.Y = this.m_recSpeechBalloon.Height * 0.5f;
+                pSpriteBatch.Draw(this.m_pTargetShooterTexture, this.m_pCStage.FindActor("Vikki").Position + new Vector2(120, -220), this.m_recSpeechBalloon, Color.White * base.TransitionAlpha, 0, vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
                 // Before the first word is called m_iTargetWord is 0, so the balloon is drawn
                 // without text.
                 if (m_iTargetWord > 0)
