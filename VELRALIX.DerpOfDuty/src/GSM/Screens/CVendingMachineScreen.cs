@@ -57,7 +57,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         /// <summary>
         /// TimeSpans
         /// </summary>
-        private TimeSpan m_tsButtonPresssDelay = TimeSpan.Zero;
+        private TimeSpan m_tsButtonPressDelay = TimeSpan.Zero;
         private TimeSpan m_tsDialogDelay = TimeSpan.Zero;
         private TimeSpan m_tsWaitForTimerDelay = TimeSpan.Zero;
         private TimeSpan m_tsValidatingTimerDelay = TimeSpan.Zero;
@@ -312,12 +312,12 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     //==============================================================================================
                     case VendingStateEnum.ChooseFlashSequenceInitialize:
                         // Brief Delay Before Starting the Mini-Game
-                        m_tsButtonPresssDelay += pGameTime.ElapsedGameTime;
+                        m_tsButtonPressDelay += pGameTime.ElapsedGameTime;
 
                         // This pause also runs after a wrong press and before every new round.
-                        if (m_tsButtonPresssDelay > TimeSpan.FromSeconds(2.0))
+                        if (m_tsButtonPressDelay > TimeSpan.FromSeconds(2.0))
                         {
-                            m_tsButtonPresssDelay = TimeSpan.Zero;
+                            m_tsButtonPressDelay = TimeSpan.Zero;
 
                             // Move On to the Next State
                             m_pVendingStateEnum = VendingStateEnum.ChooseFlashSequenceProcess;
@@ -347,7 +347,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                             m_iSequence = 1;
 
                             // Timer Delay
-                            m_tsButtonPresssDelay = TimeSpan.Zero;
+                            m_tsButtonPressDelay = TimeSpan.Zero;
 
                             // Move On to the Next State
                             m_pVendingStateEnum = VendingStateEnum.FlashButtonSequenceInitialize;
@@ -358,7 +358,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     case VendingStateEnum.FlashButtonSequenceInitialize:
                         {
                             // Timer Delay
-                            m_tsButtonPresssDelay = TimeSpan.Zero;
+                            m_tsButtonPressDelay = TimeSpan.Zero;
 
                             // Sound a Tone
                             CAudioRenderer.PlaySound("Keypad.Tone");
@@ -375,10 +375,10 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     case VendingStateEnum.FlashButtonSequenceProcess:
                         {
                             // Timer Delay
-                            m_tsButtonPresssDelay += pGameTime.ElapsedGameTime;
+                            m_tsButtonPressDelay += pGameTime.ElapsedGameTime;
 
                             // Process Button Flash
-                            if (m_tsButtonPresssDelay > TimeSpan.FromSeconds(1.0))
+                            if (m_tsButtonPressDelay > TimeSpan.FromSeconds(1.0))
                             {
                                 // Turn Off the Ball
                                 pCLevel.FindActor(m_iButtonPressList[m_iSequence - 1]).Visible = false;
@@ -435,7 +435,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         pCLevel.FindActor(m_iButtonPress).Visible = true;
 
                         // Timer Delay
-                        m_tsButtonPresssDelay = TimeSpan.Zero;
+                        m_tsButtonPressDelay = TimeSpan.Zero;
 
                         // Move On To the Next Step
                         m_pVendingStateEnum = VendingStateEnum.DisplayButtonPressProcess;
@@ -446,16 +446,16 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     //==============================================================================================
                     case VendingStateEnum.DisplayButtonPressProcess:
                         // Timer Delay
-                        m_tsButtonPresssDelay += pGameTime.ElapsedGameTime;
+                        m_tsButtonPressDelay += pGameTime.ElapsedGameTime;
 
                         // Process Button Flash
-                        if (m_tsButtonPresssDelay > TimeSpan.FromSeconds(1.0))
+                        if (m_tsButtonPressDelay > TimeSpan.FromSeconds(1.0))
                         {
                             // Turn Off the Ball
                             pCLevel.FindActor(m_iButtonPress).Visible = false;
 
                             // Timer Delay
-                            m_tsButtonPresssDelay = TimeSpan.Zero;
+                            m_tsButtonPressDelay = TimeSpan.Zero;
 
                             // Move On to the Next Phase of the Mini-Game
                             m_pVendingStateEnum = VendingStateEnum.ValidatingButtonPress;
