@@ -309,7 +309,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         public override void Draw(GameTime pGameTime)
         {
             SpriteBatch pCSpriteBatch = this.ScreenManager.SpriteBatch;
-            float fScaleRadio = 1.0f;
+            float fScaleRatio = 1.0f;
             float fScalePercent = 0.0f;
             int iMiddleSlot = 0;
             CItem pCItem = null;
@@ -401,7 +401,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 this.m_vecOrigin.Y = pSourceRectangle.Height * 0.5f;
                 // Scales the icon so its longer side fits an 81-pixel box: a 200x100 image gives
                 // 0.405, and a 40x30 image gives 2.025.
-                fScaleRadio = 81f / MathHelper.Max(pSourceRectangle.Width, pSourceRectangle.Height);
+                fScaleRatio = 81f / MathHelper.Max(pSourceRectangle.Width, pSourceRectangle.Height);
                 pCSpriteBatch.Draw(
                     pTexture,
                     this.m_vecPosition,
@@ -409,7 +409,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     Color.White * base.TransitionAlpha,
                     0f,
                     this.m_vecOrigin,
-                    fScaleRadio,
+                    fScaleRatio,
                     SpriteEffects.None,
                     0f);
                 // Slots are 110 pixels apart, left to right.
