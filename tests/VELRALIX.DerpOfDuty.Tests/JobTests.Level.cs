@@ -196,7 +196,7 @@ namespace VELRALIX.DerpOfDuty.Tests
 				CMainMenuScreen pMenu = m_pGame.ToMainMenu();
 				// Unlock Full Version goes and the act row opens under Play.
 				m_pGame.Until(() => ((System.Collections.IList)CGameHarness.Field(pMenu, "m_pIMenuEntry")).Count == 4
-					&& (int)CGameHarness.Field(pMenu, "m_iActMenuVertialPosition") == (int)CGameHarness.Field(pMenu, "m_iActMenuVertialMaximum"));
+					&& (int)CGameHarness.Field(pMenu, "m_iActMenuVerticalPosition") == (int)CGameHarness.Field(pMenu, "m_iActMenuVerticalMaximum"));
 				m_pGame.Press(Buttons.DPadRight);
 				m_pGame.Press(Buttons.A);
 				m_pGame.WaitFor<CTrailerParkScreen>(30);

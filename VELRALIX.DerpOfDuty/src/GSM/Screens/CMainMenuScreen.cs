@@ -39,8 +39,8 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         private SpriteFont m_pCMoireExtraBold18SpriteFont;
         private SpriteFont m_pCMoireExtraBold24SpriteFont;
 
-        private int m_iActMenuVertialMaximum;
-        private int m_iActMenuVertialPosition;
+        private int m_iActMenuVerticalMaximum;
+        private int m_iActMenuVerticalPosition;
 
         private CMenuEntryLabel m_pMusicMenuEntryLabel;
         private CMenuEntryLabel m_pCPurchaseMenuEntryLabel;
@@ -132,7 +132,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
             // The act row is treated as fully open once the slide offset reaches one line height
             // of the act font.
-            m_iActMenuVertialMaximum = m_pCMoireExtraBold18SpriteFont.LineSpacing;
+            m_iActMenuVerticalMaximum = m_pCMoireExtraBold18SpriteFont.LineSpacing;
 
             this.m_pViewport = this.ScreenManager.GraphicsDevice.Viewport;
             this.m_pGuiTexture = CViewLocator.GetSpriteSheetFactory().GetTexture(SpriteSheetEnum.Gui);
@@ -181,7 +181,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
             // Left and right only change the act when the row is fully open and Play is
             // highlighted; in trial mode the offset stays at zero, so the act stays at 1.
-            if (m_iActMenuVertialPosition >= m_iActMenuVertialMaximum && m_iSelectedEntry == 0)
+            if (m_iActMenuVerticalPosition >= m_iActMenuVerticalMaximum && m_iSelectedEntry == 0)
             {
                 // Test for the right input.
                 if (pCInputState.IsMenuRight(playerIndex))
@@ -317,20 +317,20 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 {
                     if (this.m_iSelectedEntry == 0)
                     {
-                        m_iActMenuVertialPosition += 4;
-                        if (m_iActMenuVertialPosition > m_iActMenuVertialMaximum)
+                        m_iActMenuVerticalPosition += 4;
+                        if (m_iActMenuVerticalPosition > m_iActMenuVerticalMaximum)
                         {
-                            m_iActMenuVertialPosition = m_iActMenuVertialMaximum;
+                            m_iActMenuVerticalPosition = m_iActMenuVerticalMaximum;
                             // Returns once clamped; it is the last statement in the method, so
                             // nothing is skipped.
                             return;
                         }
                     }
                     else {
-                        m_iActMenuVertialPosition -= 4;
-                        if (m_iActMenuVertialPosition < 0)
+                        m_iActMenuVerticalPosition -= 4;
+                        if (m_iActMenuVerticalPosition < 0)
                         {
-                            m_iActMenuVertialPosition = 0;
+                            m_iActMenuVerticalPosition = 0;
                         }
                     }
                 }
@@ -443,7 +443,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
                     // The act titles are drawn only once the row has fully opened, so they never
                     // appear half way through the slide.
-                    if (this.m_iActMenuVertialPosition >= m_iActMenuVertialMaximum)
+                    if (this.m_iActMenuVerticalPosition >= m_iActMenuVerticalMaximum)
                     {// Render the act menu after the menu moves into place.
                         // Calcuate the start position, so the act titles are centred.
 
@@ -538,7 +538,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     pVector2Position.Y += (menuEntry.GetHeight(this) * 1.25f - menuEntry.GetHeight(this));
 
                     // Sets the vertical position of the menu.
-                    pVector2Position.Y += m_iActMenuVertialPosition;
+                    pVector2Position.Y += m_iActMenuVerticalPosition;
                 }
                 else
                 {// Set the next menu a bit down, after the act menu marker. 
