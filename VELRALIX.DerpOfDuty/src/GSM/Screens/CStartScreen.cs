@@ -72,7 +72,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         /// </summary>
         Vector2 m_vecOrigin = Vector2.Zero;
         Vector2 m_vecPosition = Vector2.Zero;
-        Vector2 m_vecShawdowOffset = new Vector2(1f, 1f);
+        Vector2 m_vecShadowOffset = new Vector2(1f, 1f);
         StringBuilder m_sbStart = new StringBuilder("PRESS START");
 
         #endregion
@@ -322,7 +322,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 m_vecPosition.X += (m_recBackButton.Width + 5);
                 m_vecPosition.Y = 648 - m_pCMoireExtraBold24SpriteFont.MeasureString("EXIT").Y + 2;
 
-                pSpriteBatch.DrawString(m_pCMoireExtraBold24SpriteFont, "EXIT", m_vecPosition, Color.Black * TransitionAlpha, 0, -m_vecShawdowOffset, 1f, SpriteEffects.None, 0);
+                pSpriteBatch.DrawString(m_pCMoireExtraBold24SpriteFont, "EXIT", m_vecPosition, Color.Black * TransitionAlpha, 0, -m_vecShadowOffset, 1f, SpriteEffects.None, 0);
                 pSpriteBatch.DrawString(m_pCMoireExtraBold24SpriteFont, "EXIT", m_vecPosition, Color.White * TransitionAlpha, 0, Vector2.Zero, 1f, SpriteEffects.None, 0);
             }
             else
@@ -332,7 +332,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 m_vecPosition.Y = m_pViewport.Height - (m_pCMoireExtraBold36SpriteFont.LineSpacing + m_pViewport.Height * 0.1f);
 
                 pSpriteBatch.DrawString(m_pCMoireExtraBold36SpriteFont, c_sLoadingMessage, m_vecPosition,
-                                     (Color.Black * TransitionAlpha), 0, -m_vecShawdowOffset, 1f, SpriteEffects.None, 0);
+                                     (Color.Black * TransitionAlpha), 0, -m_vecShadowOffset, 1f, SpriteEffects.None, 0);
                 pSpriteBatch.DrawString(m_pCMoireExtraBold36SpriteFont, c_sLoadingMessage, m_vecPosition,
                                          (Color.White * TransitionAlpha));
             }
@@ -345,7 +345,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 m_vecPosition.Y = 72;
 
                 pSpriteBatch.DrawString(m_pCMoireExtraBold24SpriteFont, "[TRIAL MODE]", m_vecPosition,
-                                     (Color.Black * TransitionAlpha), 0, -m_vecShawdowOffset, 1f, SpriteEffects.None, 0);
+                                     (Color.Black * TransitionAlpha), 0, -m_vecShadowOffset, 1f, SpriteEffects.None, 0);
                 pSpriteBatch.DrawString(m_pCMoireExtraBold24SpriteFont, "[TRIAL MODE]", m_vecPosition,
                                      (Color.White * TransitionAlpha));
             }
