@@ -155,11 +155,11 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             Texture2D texture = CViewLocator.GetSpriteSheetFactory().GetTexture(SpriteSheetEnum.Gui);
             // The origin is the window's centre, so the window is centred on pos, which is the
             // screen centre.
-            Vector2 m_vOrigin = new Vector2((float)m_recPauseMenu.Width, (float)m_recPauseMenu.Height) / 2;
+            Vector2 vOrigin = new Vector2((float)m_recPauseMenu.Width, (float)m_recPauseMenu.Height) / 2;
 
             // The order is window, then buttons, then message, so the text ends up on top of the
             // window art.
-            pSpriteBatch.Draw(texture, pos, m_recPauseMenu, color, 0.0f, m_vOrigin, 1.0f, SpriteEffects.None, 0.0f);
+            pSpriteBatch.Draw(texture, pos, m_recPauseMenu, color, 0.0f, vOrigin, 1.0f, SpriteEffects.None, 0.0f);
 
             //
             //  Draw Menu
@@ -184,7 +184,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             //
             SpriteBatch pSpriteBatch = ScreenManager.SpriteBatch;
             Vector2 pos;
-            Vector2 m_vOrigin;
+            Vector2 vOrigin;
 
             //
             //  Inialize Colors.
@@ -225,12 +225,12 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             pos.X = vScreenCenter.X - (rAButton.Width + 5 + (float)pSpriteFont.MeasureString("YES").X + 80 + rBButton.Width + 5 + (float)pSpriteFont.MeasureString("NO").X) / 2; ;
             // A bottom-left origin makes pos.Y the button's bottom edge, which sits 26 pixels
             // above the window's bottom edge.
-            m_vOrigin = new Vector2(0.0f, (float)rAButton.Height);
+            vOrigin = new Vector2(0.0f, (float)rAButton.Height);
 
             //
             //  Draw A Button.
             //
-            pSpriteBatch.Draw(pTexture2D, pos, rAButton, cButtonColor, 0.0f, m_vOrigin, 1.0f, SpriteEffects.None, 0.0f);
+            pSpriteBatch.Draw(pTexture2D, pos, rAButton, cButtonColor, 0.0f, vOrigin, 1.0f, SpriteEffects.None, 0.0f);
 
             //
             //  Move To Text.
@@ -239,15 +239,15 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             // This vertically centres one text line on the button. For example, with a 60-high
             // button and 40 line spacing, the origin is 50, so the text spans pos.Y-50 to pos.Y-10
             // around the button's middle at pos.Y-30.
-            m_vOrigin = new Vector2(0.0f, rAButton.Height - (rAButton.Height - pSpriteFont.LineSpacing) / 2f);
+            vOrigin = new Vector2(0.0f, rAButton.Height - (rAButton.Height - pSpriteFont.LineSpacing) / 2f);
 
             //
             //  Draw Text.
             //
-            pSpriteBatch.DrawString(pSpriteFont, "YES", pos + new Vector2(1f, 1f), cShadowColor, 0.0f, m_vOrigin, 1.0f, SpriteEffects.None, 0.0f);
+            pSpriteBatch.DrawString(pSpriteFont, "YES", pos + new Vector2(1f, 1f), cShadowColor, 0.0f, vOrigin, 1.0f, SpriteEffects.None, 0.0f);
             // Drawn after the shadow, which is offset one pixel down-right, so the coloured text
             // covers it.
-            pSpriteBatch.DrawString(pSpriteFont, "YES", pos, cFocusTextColor, 0.0f, m_vOrigin, 1.0f, SpriteEffects.None, 0.0f);
+            pSpriteBatch.DrawString(pSpriteFont, "YES", pos, cFocusTextColor, 0.0f, vOrigin, 1.0f, SpriteEffects.None, 0.0f);
 
 
             //
@@ -255,25 +255,25 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             //
             pos.X = pos.X + (pSpriteFont.MeasureString("YES").X + 80f);
             // The B button is bottom-aligned on the same baseline as A.
-            m_vOrigin = new Vector2(0.0f, (float)rBButton.Height);
+            vOrigin = new Vector2(0.0f, (float)rBButton.Height);
 
             //
             //  Draw B Button.
             //
-            pSpriteBatch.Draw(pTexture2D, pos, rBButton, cButtonColor, 0.0f, m_vOrigin, 1.0f, SpriteEffects.None, 0.0f);
+            pSpriteBatch.Draw(pTexture2D, pos, rBButton, cButtonColor, 0.0f, vOrigin, 1.0f, SpriteEffects.None, 0.0f);
 
             //
             //  Move To Text.
             //
             pos.X = pos.X + (rBButton.Width + 5f);
             // Same vertical centring as the YES text.
-            m_vOrigin = new Vector2(0.0f, rBButton.Height - (rBButton.Height - pSpriteFont.LineSpacing) / 2f);
+            vOrigin = new Vector2(0.0f, rBButton.Height - (rBButton.Height - pSpriteFont.LineSpacing) / 2f);
 
             //
             //  Draw Text.
             //
-            pSpriteBatch.DrawString(pSpriteFont, "NO", pos + new Vector2(1f, 1f), cShadowColor, 0.0f, m_vOrigin, 1.0f, SpriteEffects.None, 0.0f);
-            pSpriteBatch.DrawString(pSpriteFont, "NO", pos, cFocusTextColor, 0.0f, m_vOrigin, 1.0f, SpriteEffects.None, 0.0f);
+            pSpriteBatch.DrawString(pSpriteFont, "NO", pos + new Vector2(1f, 1f), cShadowColor, 0.0f, vOrigin, 1.0f, SpriteEffects.None, 0.0f);
+            pSpriteBatch.DrawString(pSpriteFont, "NO", pos, cFocusTextColor, 0.0f, vOrigin, 1.0f, SpriteEffects.None, 0.0f);
         }
 
         #endregion
