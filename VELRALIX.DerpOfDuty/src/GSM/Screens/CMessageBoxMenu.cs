@@ -218,11 +218,11 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             //
             //  Set Position.
             //
-            pos.Y = vScreenCenter.Y + (m_recPauseMenu.Height / 2f) - 26; ;
+            pos.Y = vScreenCenter.Y + (m_recPauseMenu.Height / 2f) - 26;
             // The row width is A + 5 + YES + 80 + B + 5 + NO, and half of it is subtracted from
             // the centre. For example, 40-wide buttons with YES 90 and NO 60 give 320, so X = 640
             // - 160 = 480 at 1280 wide. The 5 and 80 gaps must match the advances below.
-            pos.X = vScreenCenter.X - (rAButton.Width + 5 + (float)pSpriteFont.MeasureString("YES").X + 80 + rBButton.Width + 5 + (float)pSpriteFont.MeasureString("NO").X) / 2; ;
+            pos.X = vScreenCenter.X - (rAButton.Width + 5 + pSpriteFont.MeasureString("YES").X + 80 + rBButton.Width + 5 + pSpriteFont.MeasureString("NO").X) / 2;
             // A bottom-left origin makes pos.Y the button's bottom edge, which sits 26 pixels
             // above the window's bottom edge.
             vOrigin = new Vector2(0.0f, (float)rAButton.Height);
