@@ -17,11 +17,11 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
     {
         #region Fields
 
+        private string             m_sMessage;
         /// <summary>
         /// Source rectangle of the pause-window art in the Gui sheet, looked up once in the
         /// constructor and reused for drawing and button layout.
         /// </summary>
-        private string             m_sMessage;
         private Rectangle          m_recPauseMenu;
 
         #endregion
@@ -187,7 +187,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             Vector2 vOrigin;
 
             //
-            //  Inialize Colors.
+            //  Initialize Colors.
             //
             Color cFocusTextColor   = new Color(130 / 255f, 216 / 255f, 236 / 255f, TransitionAlpha);
             Color cShadowColor      = new Color(000f, 000f, 000f, TransitionAlpha);
