@@ -412,7 +412,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                                 fAngleDifference = CVectorUtility.CalculateAngleDifference(fAngleBetweenPoints, fTargetAngle);
 
                                 // Make sure the angle difference is a positive from don't care direction
-                                fAngleDifference = (Single)Math.Abs((Double)fAngleDifference);
+                                fAngleDifference = Math.Abs(fAngleDifference);
 
                                 // Compare the current locations position to determine if direction is correct to node
                                 if (fAngleDifference < fPlayerTargetAngle)
@@ -656,17 +656,17 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         // With a subtitle, the title sits one and a half line spacings above
                         // screen centre and the subtitle sits at centre. Without one, the title is
                         // centred vertically by half a line spacing.
-                        m_vecPosition.X = ((float)m_pViewport.Width * 0.5f) - (float)m_pMoireExtraBold36SpriteFont.MeasureString(m_pCScriptActions.GetActTitle()).X * 0.5f;
+                        m_vecPosition.X = ((float)m_pViewport.Width * 0.5f) - m_pMoireExtraBold36SpriteFont.MeasureString(m_pCScriptActions.GetActTitle()).X * 0.5f;
                         m_vecPosition.Y = ((float)m_pViewport.Height * 0.5f) - ((float)m_pMoireExtraBold36SpriteFont.LineSpacing * 1.5f);
                         pSpriteBatch.DrawString(m_pMoireExtraBold36SpriteFont, m_pCScriptActions.GetActTitle().ToString(), m_vecPosition, Color.White * TransitionAlpha);
 
-                        m_vecPosition.X = ((float)m_pViewport.Width * 0.5f) - (float)m_pMoireExtraBold36SpriteFont.MeasureString(m_pCScriptActions.GetActSubTitle()).X * 0.5f;
+                        m_vecPosition.X = ((float)m_pViewport.Width * 0.5f) - m_pMoireExtraBold36SpriteFont.MeasureString(m_pCScriptActions.GetActSubTitle()).X * 0.5f;
                         m_vecPosition.Y = ((float)m_pViewport.Height * 0.5f);
                         pSpriteBatch.DrawString(m_pMoireExtraBold36SpriteFont, m_pCScriptActions.GetActSubTitle().ToString(), m_vecPosition, Color.White * TransitionAlpha);
                     }
                     else
                     {
-                        m_vecPosition.X = ((float)m_pViewport.Width * 0.5f) - (float)m_pMoireExtraBold36SpriteFont.MeasureString(m_pCScriptActions.GetActTitle()).X * 0.5f;
+                        m_vecPosition.X = ((float)m_pViewport.Width * 0.5f) - m_pMoireExtraBold36SpriteFont.MeasureString(m_pCScriptActions.GetActTitle()).X * 0.5f;
                         m_vecPosition.Y = ((float)m_pViewport.Height * 0.5f) - ((float)m_pMoireExtraBold36SpriteFont.LineSpacing * 0.5f);
                         pSpriteBatch.DrawString(m_pMoireExtraBold36SpriteFont, m_pCScriptActions.GetActTitle().ToString(), m_vecPosition, Color.White * TransitionAlpha);
                     }
@@ -693,8 +693,8 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
                     // The origin is truncated to whole pixels so the centred text is not drawn at
                     // half pixel offsets.
-                    m_vecOrigin.X = (Int32)((float)m_pMoireExtraBold36SpriteFont.MeasureString(m_pCLevel.GetMapMessage()).X * 0.5f);
-                    m_vecOrigin.Y = (Int32)((float)m_pMoireExtraBold36SpriteFont.MeasureString(m_pCLevel.GetMapMessage()).Y * 0.5f);
+                    m_vecOrigin.X = (Int32)(m_pMoireExtraBold36SpriteFont.MeasureString(m_pCLevel.GetMapMessage()).X * 0.5f);
+                    m_vecOrigin.Y = (Int32)(m_pMoireExtraBold36SpriteFont.MeasureString(m_pCLevel.GetMapMessage()).Y * 0.5f);
 
                     pSpriteBatch.DrawString(
                         m_pMoireExtraBold36SpriteFont, 
@@ -882,7 +882,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         m_recPaddleLockSource,
                         Color.White * TransitionAlpha,
                         MathHelper.ToRadians(m_fPaddleLockAngle),
-                        new Vector2((Int32)m_recPaddleLockSource.Width, (Int32)m_recPaddleLockSource.Height) * 0.5f,
+                        new Vector2(m_recPaddleLockSource.Width, m_recPaddleLockSource.Height) * 0.5f,
                         1.0f,
                         SpriteEffects.None,
                         0.0f);
@@ -916,7 +916,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         // Avatar origin is centred horizontally and two pixels above the frame's
                         // bottom, so the position marks the feet.
                         m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnimationFrame()].Width * 0.5f);
-                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnimationFrame()].Height - 2);
+                        m_vecOrigin.Y = (m_recAvatarSource[pCPlayer.GetAnimationFrame()].Height - 2);
 
                         if (pCPlayer.MountedSheep && pCPlayer.EnableSheep)
                         {
@@ -929,7 +929,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         break;
                     case DirectionType.Left:
                         m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnimationFrame()].Width * 0.5f);
-                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnimationFrame()].Height - 2);
+                        m_vecOrigin.Y = (m_recAvatarSource[pCPlayer.GetAnimationFrame()].Height - 2);
 
                         if (pCPlayer.MountedSheep && pCPlayer.EnableSheep)
                         {
@@ -944,13 +944,13 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         // Up and down use the climbing frames, which sit four slots after the
                         // walking frames (5 to 8 against 1 to 4).
                         m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Width * 0.5f);
-                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Height - 2);
+                        m_vecOrigin.Y = (m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Height - 2);
 
                         pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
                         break;
                     case DirectionType.Down:
                         m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Width * 0.5f);
-                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Height - 2);
+                        m_vecOrigin.Y = (m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Height - 2);
 
                         pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
                         break;
@@ -965,7 +965,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 {
                     case DirectionType.Right:
                         m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnimationFrame()].Width * 0.5f);
-                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnimationFrame()].Height - 2);
+                        m_vecOrigin.Y = (m_recAvatarSource[pCPlayer.GetAnimationFrame()].Height - 2);
 
                         if (pCPlayer.MountedSheep && pCPlayer.EnableSheep)
                         {
@@ -979,7 +979,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         break;
                     case DirectionType.Left:
                         m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnimationFrame()].Width * 0.5f);
-                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnimationFrame()].Height - 2);
+                        m_vecOrigin.Y = (m_recAvatarSource[pCPlayer.GetAnimationFrame()].Height - 2);
 
                         if (pCPlayer.MountedSheep && pCPlayer.EnableSheep)
                         {
@@ -993,13 +993,13 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         break;
                     case DirectionType.Up:
                         m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Width * 0.5f);
-                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Height - 2);
+                        m_vecOrigin.Y = (m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Height - 2);
 
                         pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
                         break;
                     case DirectionType.Down:
                         m_vecOrigin.X = (m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Width * 0.5f);
-                        m_vecOrigin.Y = (Int32)(m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Height - 2);
+                        m_vecOrigin.Y = (m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4].Height - 2);
 
                         pSpriteBatch.Draw(pTexture, m_vecPosition, m_recAvatarSource[pCPlayer.GetAnimationFrame() + 4], Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
                         break;
@@ -1086,7 +1086,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     0.0f);
 
                 vecOrigin.X = ((Single)m_recHamsterBallSource[pCHamsterBall.GetAnimationFrame()].Width * 0.5f);
-                vecOrigin.Y = (Int32)((Single)m_recHamsterBallSource[pCHamsterBall.GetAnimationFrame()].Height - 11);
+                vecOrigin.Y = (m_recHamsterBallSource[pCHamsterBall.GetAnimationFrame()].Height - 11);
 
                 vecPosition.X = vecScrollPosition.X + (m_pTrailerParkTexture.Width * 0.5f) + pCHamsterBall.Position.X;
                 vecPosition.Y = pCHamsterBall.Position.Y;
