@@ -200,7 +200,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 			vTextPosition.X = 126;
 			// The Back button icon sits so that its bottom edge lines up with y=648, which is 72
 			// pixels above the bottom of a 720-high screen.
-			vTextPosition.Y = 648 - (Int32)(pControllerButtonBackRectangle.Height);
+			vTextPosition.Y = 648 - pControllerButtonBackRectangle.Height;
 			Vector2 pControllerButtonBackOrigin = new Vector2(0, (Single)pControllerButtonBackRectangle.Height);
 			pCSpriteBatch.Draw(pText, vTextPosition, pControllerButtonBackRectangle, pColor);
 			// The label starts 5 pixels to the right of the icon.
