@@ -367,7 +367,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 							// Each dial's position is (360 - angle) / 36, rounded. The code is red
 							// 7, green 1, blue 4; for example, red at 108 degrees gives
 							// (360-108)/36 = 7.
-							if (Math.Round((double)((360- pCLevel.FindActor(168).Angle) / 36f)) == 7 && Math.Round((360 - pCLevel.FindActor(169).Angle) / 36f) == 1 && Math.Round((360 - pCLevel.FindActor(170).Angle) / 36f) == 4)
+							if (Math.Round((360- pCLevel.FindActor(168).Angle) / 36f) == 7 && Math.Round((360 - pCLevel.FindActor(169).Angle) / 36f) == 1 && Math.Round((360 - pCLevel.FindActor(170).Angle) / 36f) == 4)
 							{
 								m_pCMiniGame.IsSuccess = true;
 
