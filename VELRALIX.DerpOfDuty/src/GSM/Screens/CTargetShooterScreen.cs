@@ -197,7 +197,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             else
             {
                 // MOVE MOUSE CURSOR HORIZONTAL
-                if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.X > c_fUniformScale || pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.X < -c_fUniformScale)
+                if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.X > 0.4f || pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.X < -0.4f)
                 {
                     m_vecMousePosition.X += pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.X * 8;
 
@@ -213,7 +213,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 }
 
                 // MOVE MOUSE CURSOR VERTICAL
-                if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.Y < -c_fUniformScale || pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.Y > c_fUniformScale)
+                if (pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.Y < -0.4f || pCInputState.CurrentGamePadStates[(int)pPlayerIndex].ThumbSticks.Left.Y > 0.4f)
                 {
                     // Stick up is positive Y while screen Y grows downward, so the value is
                     // subtracted.
