@@ -232,7 +232,6 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         }
         #endregion
 
-        /// <summary>Called when the screen should be cancelled.</summary>
         #region OnCancel() : void
         /// <summary>Called when the screen should be cancelled.</summary>
         protected virtual void OnCancel()
@@ -508,7 +507,6 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         }
         #endregion
 
-        /// <summary>Draws the specified game.</summary>
         #region Draw() : void
         /// <summary>Draws the specified game.</summary>
         /// <param name="pGameTime">The game time.</param>
@@ -702,10 +700,6 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         }
         #endregion
 
-        /// <summary>Draws the circle.</summary>
-        /// <param name="vecCentrePosition">The vec centre position.</param>
-        /// <param name="iRadius">The i radius.</param>
-        /// <param name="pSpriteBatch">The p sprite batch.</param>
         #region DrawCircle() : void
         /// <summary>Draws the circle.</summary>
         /// <param name="vecCentrePosition">The vec centre position.</param>
