@@ -365,7 +365,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             // transparent.
             spriteBatch.Draw(m_pGameplayTexture, new Rectangle(0, 0, 1280, 720), m_recLightsOverlay, lightsColor);
 
-        } //End Drwa Method
+        } //End Draw Method
 
         private void DrawLed(SpriteBatch pSpriteBatch)
         {

@@ -72,9 +72,8 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             this.m_recItemCombineSource = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(SpriteSheetEnum.GUI, "Button-Inventory.Item.Combine");
             this.m_recArrowSource = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(SpriteSheetEnum.GUI, "Arrow.Button-Normal");
             this.m_pViewport = this.ScreenManager.GraphicsDevice.Viewport;
-            // Keeps the panel's top edge 68 pixels above the bottom of the panel's own height
-            // above the screen's lower edge. X is the screen centre, and Draw uses a top-centre
-            // origin to match.
+            // Puts the panel's top edge its own height plus 68 pixels above the screen's lower
+            // edge. X is the screen centre, and Draw uses a top-centre origin to match.
             this.m_vecPanelPosition = new Vector2(this.m_pViewport.Width * 0.5f, this.m_pViewport.Height - (68.0f + this.m_recInventoryPanelSource.Height));
             this.m_pMoire24SpriteFont = CFontFactory.GetInstance().GetGuiFont(this.ScreenManager.Game, GuiFonts.Moire24SpriteFont);
             base.LoadContent();

@@ -400,7 +400,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             Vector2 pVector2ActOrigin = Vector2.Zero;
             Vector2 pVector2Scale = new Vector2(1.0f, 1.0f);
 
-            // Draws the the act menu screen.
+            // Draws the act menu screen.
             pVector2Position.Y -= 20;
             // This value is not used in the rest of the method.
             float transitionOffset = (float)Math.Pow(
@@ -445,7 +445,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     // appear half way through the slide.
                     if (this.m_iActMenuVerticalPosition >= m_iActMenuVerticalMaximum)
                     {// Render the act menu after the menu moves into place.
-                        // Calcuate the start position, so the act titles are centred.
+                        // Calculate the start position, so the act titles are centred.
 
                         pVector2Position.X =
                             pCViewport.Width * 0.342f -

@@ -270,7 +270,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     case SafeStateEnum.WaitingForInput:
                         {
                             // While the entry is incomplete, only the cursor tint is updated:
-                            // green over a "Panel.Text" actor, white elsewhere.
+                            // green over a "Safe.Text" actor, white elsewhere.
                             if (m_sbText.Length < c_iMaximumLedLength)
                             {
                                 CActor pActor = m_pCStage.OnClick(m_vecMousePosition);

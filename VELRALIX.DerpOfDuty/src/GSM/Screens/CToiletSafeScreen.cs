@@ -338,7 +338,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 								pCLevel.FindActor(m_iSelectedDial).Angle += 1f;
 								
 								// The angle stays in 0..360. Turning clockwise can reach exactly
-								// 360, which the check on line 640 reads as 0.
+								// 360, which the check in ValidatingCode reads as 0.
 								if (pCLevel.FindActor(m_iSelectedDial).Angle > 360)
 								{
 									pCLevel.FindActor(m_iSelectedDial).Angle -= 360;

@@ -858,9 +858,8 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                                 m_pCConversation = null;
                             }
 
-                            // The answer choice goes back to the first entry for the next line
-                            // whether or not the delay has passed... it is only reached after the
-                            // 300 ms delay.
+                            // The answer choice goes back to the first entry for the next line,
+                            // once the 300 ms delay has passed.
                             m_iAnswer = 1;
                         }
 
@@ -1356,7 +1355,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
                 #endregion Dialogue Text
 
-                #region Button Y: Skip Dialoge
+                #region Button Y: Skip Dialogue
 
                 // The skip hint matches the input check: it appears only when the line has a
                 // fast-forward target, placed at the lower right of the same overlay.
@@ -1381,7 +1380,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, m_sbText, m_vecPosition, Color.White);
                 }
 
-                #endregion Button Y: Skip Dialoge
+                #endregion Button Y: Skip Dialogue
             }
         }
 

@@ -64,7 +64,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         private TimeSpan m_tsBlinkTimerDelay = TimeSpan.Zero;
 
         /// <summary>
-        /// fTimerOffset
+        /// Lights Alpha Offset
         /// </summary>
         private float m_fLightsAlphaOffset = 0.0f;
 
@@ -165,7 +165,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             m_recHandSource = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(SpriteSheetEnum.Gameplay, "Hud - Mouse");
             m_recLightsOverlay = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(SpriteSheetEnum.Gameplay, "Square");
             
-            // Reset Game State to make the gme not try to catch up
+            // Reset Game State to make the game not try to catch up
             ScreenManager.Game.ResetElapsedTime();
         }
 
