@@ -38,7 +38,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         /// <summary>
         /// The screen's lifetime: 7 seconds of active time, counted down in Update.
         /// </summary>
-        private TimeSpan                m_pElapsedTimeSpan = TimeSpan.FromSeconds(0x7);
+        private TimeSpan                m_pElapsedTimeSpan = TimeSpan.FromSeconds(7);
         #endregion
 
         #region Initialization
