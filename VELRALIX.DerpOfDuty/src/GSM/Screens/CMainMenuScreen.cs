@@ -344,7 +344,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                      ScreenManager.SpriteBatch;
 
             Vector2 pVector2Origin = Vector2.Zero;
-            Vector2 pVector2Scale = new Vector2(1.0f, 1.0f);
+            Vector2 pVector2ShadowOffset = new Vector2(1.0f, 1.0f);
             Vector2 pVector2Position = Vector2.Zero;
 
             // Draw the title background.
@@ -375,7 +375,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             pVector2Position.Y = 720 - 72 - m_pCMoireExtraBold24SpriteFont.MeasureString("NEW PROFILE").Y + 2;
             // The shadow pass passes an origin of -1,-1, which draws the text one pixel right and
             // down of the white pass.
-            pSpriteBatch.DrawString(m_pCMoireExtraBold24SpriteFont, "NEW PROFILE", pVector2Position, Color.Black * TransitionAlpha, 0, -pVector2Scale, 1, SpriteEffects.None, 0);
+            pSpriteBatch.DrawString(m_pCMoireExtraBold24SpriteFont, "NEW PROFILE", pVector2Position, Color.Black * TransitionAlpha, 0, -pVector2ShadowOffset, 1, SpriteEffects.None, 0);
             pSpriteBatch.DrawString(m_pCMoireExtraBold24SpriteFont, "NEW PROFILE", pVector2Position, Color.White * TransitionAlpha, 0, Vector2.Zero, 1, SpriteEffects.None, 0);
         }
 
@@ -398,7 +398,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             Vector2 pVector2PositionBackup = pVector2Position;
             Vector2 pVector2Origin = Vector2.Zero;
             Vector2 pVector2ActOrigin = Vector2.Zero;
-            Vector2 pVector2Scale = new Vector2(1.0f, 1.0f);
+            Vector2 pVector2ShadowOffset = new Vector2(1.0f, 1.0f);
 
             // Draws the act menu screen.
             pVector2Position.Y -= 20;
@@ -467,7 +467,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         }
                         else
                         {
-                            pSpriteBatch.DrawString(m_pCMoireExtraBold18SpriteFont, m_sbText, pVector2Position, spriteFontColourBlack, 0, pVector2ActOrigin - pVector2Scale, 1, SpriteEffects.None, 0);
+                            pSpriteBatch.DrawString(m_pCMoireExtraBold18SpriteFont, m_sbText, pVector2Position, spriteFontColourBlack, 0, pVector2ActOrigin - pVector2ShadowOffset, 1, SpriteEffects.None, 0);
                             actTextColour = spriteFontColourWhite;
                         }
                         pSpriteBatch.DrawString(m_pCMoireExtraBold18SpriteFont, m_sbText, pVector2Position, actTextColour, 0, pVector2ActOrigin, 1, SpriteEffects.None, 0);
@@ -482,7 +482,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         }
                         else
                         {
-                            pSpriteBatch.DrawString(m_pCMoireExtraBold18SpriteFont, m_sbText, pVector2Position, spriteFontColourBlack, 0, pVector2ActOrigin - pVector2Scale, 1, SpriteEffects.None, 0);
+                            pSpriteBatch.DrawString(m_pCMoireExtraBold18SpriteFont, m_sbText, pVector2Position, spriteFontColourBlack, 0, pVector2ActOrigin - pVector2ShadowOffset, 1, SpriteEffects.None, 0);
                             actTextColour = spriteFontColourWhite;
                         }
                         pSpriteBatch.DrawString(m_pCMoireExtraBold18SpriteFont, m_sbText, pVector2Position, actTextColour, 0, pVector2ActOrigin, 1, SpriteEffects.None, 0);
@@ -497,7 +497,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         }
                         else
                         {
-                            pSpriteBatch.DrawString(m_pCMoireExtraBold18SpriteFont, m_sbText, pVector2Position, spriteFontColourBlack, 0, pVector2ActOrigin - pVector2Scale, 1, SpriteEffects.None, 0);
+                            pSpriteBatch.DrawString(m_pCMoireExtraBold18SpriteFont, m_sbText, pVector2Position, spriteFontColourBlack, 0, pVector2ActOrigin - pVector2ShadowOffset, 1, SpriteEffects.None, 0);
                             actTextColour = spriteFontColourWhite;
                         }
                         pSpriteBatch.DrawString(m_pCMoireExtraBold18SpriteFont, m_sbText, pVector2Position, actTextColour, 0, pVector2ActOrigin, 1, SpriteEffects.None, 0);
@@ -512,7 +512,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         }
                         else
                         {
-                            pSpriteBatch.DrawString(m_pCMoireExtraBold18SpriteFont, m_sbText, pVector2Position, spriteFontColourBlack, 0, pVector2ActOrigin - pVector2Scale, 1, SpriteEffects.None, 0);
+                            pSpriteBatch.DrawString(m_pCMoireExtraBold18SpriteFont, m_sbText, pVector2Position, spriteFontColourBlack, 0, pVector2ActOrigin - pVector2ShadowOffset, 1, SpriteEffects.None, 0);
                             actTextColour = spriteFontColourWhite;
                         }
                         pSpriteBatch.DrawString(m_pCMoireExtraBold18SpriteFont, m_sbText, pVector2Position, actTextColour, 0, pVector2ActOrigin, 1, SpriteEffects.None, 0);
@@ -527,7 +527,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         }
                         else
                         {
-                            pSpriteBatch.DrawString(m_pCMoireExtraBold18SpriteFont, m_sbText, pVector2Position, spriteFontColourBlack, 0, pVector2ActOrigin - pVector2Scale, 1, SpriteEffects.None, 0);
+                            pSpriteBatch.DrawString(m_pCMoireExtraBold18SpriteFont, m_sbText, pVector2Position, spriteFontColourBlack, 0, pVector2ActOrigin - pVector2ShadowOffset, 1, SpriteEffects.None, 0);
                             actTextColour = spriteFontColourWhite;
                         }
                         pSpriteBatch.DrawString(m_pCMoireExtraBold18SpriteFont, m_sbText, pVector2Position, actTextColour, 0, pVector2ActOrigin, 1, SpriteEffects.None, 0);
