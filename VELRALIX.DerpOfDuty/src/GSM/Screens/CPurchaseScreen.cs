@@ -229,16 +229,16 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         /// </summary>
         public override void Draw(GameTime pGameTime)
         {
-            SpriteBatch m_pSpriteBatch = this.ScreenManager.SpriteBatch;
+            SpriteBatch pSpriteBatch = this.ScreenManager.SpriteBatch;
 
-            Texture2D m_pSpriteSheetTexture = CViewLocator.GetSpriteSheetFactory().GetTexture(SpriteSheetEnum.GUIControlIcons);
+            Texture2D pSpriteSheetTexture = CViewLocator.GetSpriteSheetFactory().GetTexture(SpriteSheetEnum.GUIControlIcons);
 
-            Viewport m_pViewport = this.ScreenManager.GraphicsDevice.Viewport;
-            Vector2 viewportSize = new Vector2(m_pViewport.Width, m_pViewport.Height);
+            Viewport pViewport = this.ScreenManager.GraphicsDevice.Viewport;
+            Vector2 viewportSize = new Vector2(pViewport.Width, pViewport.Height);
             Vector2 titleSafeOffset = viewportSize / 2;
 
             // sprite
-            m_pSpriteBatch.Draw(m_pStarchonTexture, Vector2.Zero, Color.White * this.TransitionAlpha);
+            pSpriteBatch.Draw(m_pStarchonTexture, Vector2.Zero, Color.White * this.TransitionAlpha);
             this.DrawMenu(pGameTime);
 
             return;
@@ -248,32 +248,32 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         {
             SpriteBatch pSpriteBatch = ScreenManager.SpriteBatch;
 
-            Vector2 m_vecPosition = Vector2.Zero;
-            Vector2 m_vecShawdowOffect = new Vector2(1f, 1f);
+            Vector2 vecPosition = Vector2.Zero;
+            Vector2 vecShadowOffset = new Vector2(1f, 1f);
 
             Viewport pViewport = ScreenManager.GraphicsDevice.Viewport;
             Vector2 viewportSize = new Vector2(pViewport.Width, pViewport.Height);
             Vector2 titleSafeOffset = viewportSize / 2;
 
-            Texture2D m_pSpriteSheetTexture = CViewLocator.GetSpriteSheetFactory().GetTexture(SpriteSheetEnum.GUIControlIcons);
+            Texture2D pSpriteSheetTexture = CViewLocator.GetSpriteSheetFactory().GetTexture(SpriteSheetEnum.GUIControlIcons);
 
             // Positions assume a 1280x720 layout: the Back icon's bottom edge sits at y 648, 72
             // pixels above the bottom.
-            m_vecPosition.X = 126;
-            m_vecPosition.Y = 648 - m_recBackButton.Height;
+            vecPosition.X = 126;
+            vecPosition.Y = 648 - m_recBackButton.Height;
 
-            Vector2 m_vecOrigin = new Vector2(0, m_recBackButton.Height);
+            Vector2 vecOrigin = new Vector2(0, m_recBackButton.Height);
 
-            pSpriteBatch.Draw(m_pSpriteSheetTexture, m_vecPosition, m_recBackButton, Color.White * TransitionAlpha, 0, Vector2.Zero, 1f, SpriteEffects.None, 0);
+            pSpriteBatch.Draw(pSpriteSheetTexture, vecPosition, m_recBackButton, Color.White * TransitionAlpha, 0, Vector2.Zero, 1f, SpriteEffects.None, 0);
 
-            m_vecPosition.X += (m_recBackButton.Width + 5);
+            vecPosition.X += (m_recBackButton.Width + 5);
             // Aligns the label's bottom with the icon's bottom, shifted 2 pixels down.
-            m_vecPosition.Y = 648 - m_pCMoireExtraBold24SpriteFont.MeasureString("EXIT").Y + 2;
+            vecPosition.Y = 648 - m_pCMoireExtraBold24SpriteFont.MeasureString("EXIT").Y + 2;
 
             // A negative origin of (1,1) draws the black copy one pixel right and down, giving a
             // drop shadow under the white text.
-            pSpriteBatch.DrawString(m_pCMoireExtraBold24SpriteFont, "EXIT", m_vecPosition, Color.Black * TransitionAlpha, 0, -m_vecShawdowOffect, 1f, SpriteEffects.None, 0);
-            pSpriteBatch.DrawString(m_pCMoireExtraBold24SpriteFont, "EXIT", m_vecPosition, Color.White * TransitionAlpha, 0, Vector2.Zero, 1f, SpriteEffects.None, 0);
+            pSpriteBatch.DrawString(m_pCMoireExtraBold24SpriteFont, "EXIT", vecPosition, Color.Black * TransitionAlpha, 0, -vecShadowOffset, 1f, SpriteEffects.None, 0);
+            pSpriteBatch.DrawString(m_pCMoireExtraBold24SpriteFont, "EXIT", vecPosition, Color.White * TransitionAlpha, 0, Vector2.Zero, 1f, SpriteEffects.None, 0);
 
             return;
         }                
