@@ -47,7 +47,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         private bool m_bBlink = false;
         private ElevatorStateEnum m_pElevatorStateEnum = ElevatorStateEnum.WaitingForInput;
         private Color m_pMouseColor = Color.White;
-        private SpriteFont m_pMoireExtraBold24SpriteFont;
+        private SpriteFont m_pMoire24SpriteFont;
         private SpriteFont m_pMoireExtraBold36SpriteFont;
         private Texture2D m_pGameplayTexture;
         private Vector2 m_vecMousePosition = Vector2.Zero;
@@ -82,7 +82,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         public override void LoadContent()
         {
             CInputState.SetGamePadDeadZone(GamePadDeadZone.Circular);
-            m_pMoireExtraBold24SpriteFont = CFontFactory.GetInstance().GetGuiFont(ScreenManager.Game, GuiFonts.Moire24SpriteFont);
+            m_pMoire24SpriteFont = CFontFactory.GetInstance().GetGuiFont(ScreenManager.Game, GuiFonts.Moire24SpriteFont);
             m_pMoireExtraBold36SpriteFont = CFontFactory.GetInstance().GetGuiFont(ScreenManager.Game, GuiFonts.MoireExtraBold36SpriteFont);
             m_pGameplayTexture = CViewLocator.GetSpriteSheetFactory().GetTexture(SpriteSheetEnum.Gameplay);
             m_recButtonB = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(SpriteSheetEnum.Gameplay, "xbox - Controller - Button B");
@@ -351,13 +351,13 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             vecPosition.Y = 720 - (m_recButtonB.Height + 72);
             spriteBatch.Draw(m_pGameplayTexture, vecPosition, m_recButtonB, Color.White);
             vecPosition.X = vecPosition.X + m_recButtonB.Width + 5;
-            vecPosition.Y = vecPosition.Y + (m_recButtonB.Height - m_pMoireExtraBold24SpriteFont.LineSpacing) * 0.5f;
+            vecPosition.Y = vecPosition.Y + (m_recButtonB.Height - m_pMoire24SpriteFont.LineSpacing) * 0.5f;
             // A negative origin shifts this draw one pixel right and down, giving the white label
             // a black shadow.
             vecOrigin.X = -1f;
             vecOrigin.Y = -1f;
-            spriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "EXIT", vecPosition, Color.Black, 0f, vecOrigin, 1f, SpriteEffects.None, 0f);
-            spriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "EXIT", vecPosition, Color.White);            
+            spriteBatch.DrawString(m_pMoire24SpriteFont, "EXIT", vecPosition, Color.Black, 0f, vecOrigin, 1f, SpriteEffects.None, 0f);
+            spriteBatch.DrawString(m_pMoire24SpriteFont, "EXIT", vecPosition, Color.White);            
 
             spriteBatch.Draw(m_pGameplayTexture, m_vecMousePosition, m_recHandSource, m_pMouseColor * TransitionAlpha, 0f, Vector2.Zero, 1f, SpriteEffects.None, 0f);
 

@@ -41,7 +41,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         /// </summary>
         private const string c_sSuccessCode = "2013";
 
-        private SpriteFont m_pMoireExtraBold24SpriteFont;
+        private SpriteFont m_pMoire24SpriteFont;
         private SpriteFont m_pMoireExtraBold36SpriteFont;
 
         private Texture2D m_pGameplayTexture;
@@ -112,7 +112,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             // movement is not clipped per axis.
             CInputState.SetGamePadDeadZone(GamePadDeadZone.Circular);
 
-            m_pMoireExtraBold24SpriteFont = CFontFactory.GetInstance().GetGuiFont(this.ScreenManager.Game, GuiFonts.Moire24SpriteFont);
+            m_pMoire24SpriteFont = CFontFactory.GetInstance().GetGuiFont(this.ScreenManager.Game, GuiFonts.Moire24SpriteFont);
             m_pMoireExtraBold36SpriteFont = CFontFactory.GetInstance().GetGuiFont(this.ScreenManager.Game, GuiFonts.MoireExtraBold36SpriteFont);
             m_pGameplayTexture = CViewLocator.GetSpriteSheetFactory().GetTexture(SpriteSheetEnum.Gameplay);
             m_recButtonB = CViewLocator.GetSpriteSheetFactory().GetTextureRectangle(SpriteSheetEnum.Gameplay, "xbox - Controller - Button B");
@@ -482,7 +482,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             // Draw the text.
             vecPosition.X += m_recButtonB.Width + 5;
             // Centres the label vertically on the button icon.
-            vecPosition.Y += (m_recButtonB.Height - m_pMoireExtraBold24SpriteFont.LineSpacing) * 0.5f;
+            vecPosition.Y += (m_recButtonB.Height - m_pMoire24SpriteFont.LineSpacing) * 0.5f;
 
             // A negative origin shifts the black copy one pixel right and down. The white copy
             // drawn next over it produces a drop shadow.
@@ -491,7 +491,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
             pSpriteBatch.DrawString
             (
-                m_pMoireExtraBold24SpriteFont,
+                m_pMoire24SpriteFont,
                 "EXIT",
                 vecPosition,
                 Color.Black,
@@ -504,7 +504,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
             pSpriteBatch.DrawString
             (
-                m_pMoireExtraBold24SpriteFont,
+                m_pMoire24SpriteFont,
                 "EXIT",
                 vecPosition,
                 Color.White

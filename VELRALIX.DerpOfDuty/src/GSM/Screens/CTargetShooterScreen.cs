@@ -40,7 +40,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         private TimeSpan m_tsWordTimerDelay = TimeSpan.Zero;
 
         // SPRITEFONTS
-        private SpriteFont m_pMoireExtraBold24SpriteFont;
+        private SpriteFont m_pMoire24SpriteFont;
 
         // TEXTURE
         private Texture2D m_pGameplayTexture;
@@ -102,7 +102,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             // separate axes.
             CInputState.SetGamePadDeadZone(GamePadDeadZone.Circular);
 
-            this.m_pMoireExtraBold24SpriteFont = CFontFactory.GetInstance().GetGuiFont(this.ScreenManager.Game,GuiFonts.Moire24SpriteFont);
+            this.m_pMoire24SpriteFont = CFontFactory.GetInstance().GetGuiFont(this.ScreenManager.Game,GuiFonts.Moire24SpriteFont);
 
             Game pGame = this.ScreenManager.Game;
 
@@ -607,15 +607,15 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     switch (m_iTargetWord)
                     {
                         case 1:
-                            pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "SKANK", this.m_pCStage.FindActor("Vikki").Position + new Vector2(70, -250), Color.Black * base.TransitionAlpha);
+                            pSpriteBatch.DrawString(m_pMoire24SpriteFont, "SKANK", this.m_pCStage.FindActor("Vikki").Position + new Vector2(70, -250), Color.Black * base.TransitionAlpha);
                             break;
 
                         case 2:
-                            pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "DUMBASS", this.m_pCStage.FindActor("Vikki").Position + new Vector2(50, -250), Color.Black * base.TransitionAlpha);
+                            pSpriteBatch.DrawString(m_pMoire24SpriteFont, "DUMBASS", this.m_pCStage.FindActor("Vikki").Position + new Vector2(50, -250), Color.Black * base.TransitionAlpha);
                             break;
 
                         case 3:
-                            pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "FRUIT CAKE", this.m_pCStage.FindActor("Vikki").Position + new Vector2(40, -250), Color.Black * base.TransitionAlpha);
+                            pSpriteBatch.DrawString(m_pMoire24SpriteFont, "FRUIT CAKE", this.m_pCStage.FindActor("Vikki").Position + new Vector2(40, -250), Color.Black * base.TransitionAlpha);
                             break;
                     }
                 }
@@ -653,49 +653,49 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
             // Text is right-aligned with a 128 px margin from the 1280 px width. The length is
             // measured each frame because it changes with the number.
-            vecPosition.X = 1280 - (m_pMoireExtraBold24SpriteFont.MeasureString(m_sbText).X + 128);
+            vecPosition.X = 1280 - (m_pMoire24SpriteFont.MeasureString(m_sbText).X + 128);
             vecPosition.Y = 72;
             vecOrigin.X = 1;
             vecOrigin.Y = 1;
             // The black copy is drawn 1 px down and right first, as a shadow under the main text.
-            pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, m_sbText, vecPosition + vecOrigin, Color.Black);
-            pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, m_sbText, vecPosition, pColor);
+            pSpriteBatch.DrawString(m_pMoire24SpriteFont, m_sbText, vecPosition + vecOrigin, Color.Black);
+            pSpriteBatch.DrawString(m_pMoire24SpriteFont, m_sbText, vecPosition, pColor);
 
             // DISPLAY SCORE
             m_sbText.Length = 0;
             m_sbText.Append("SCORE: ");
             m_sbText.Append((int)pCPlayer.Score);
 
-            vecPosition.X = 1280 - (m_pMoireExtraBold24SpriteFont.MeasureString(m_sbText).X + 128);
+            vecPosition.X = 1280 - (m_pMoire24SpriteFont.MeasureString(m_sbText).X + 128);
             // Each HUD line is placed one font line-spacing below the previous one.
-            vecPosition.Y = vecPosition.Y + m_pMoireExtraBold24SpriteFont.LineSpacing;
+            vecPosition.Y = vecPosition.Y + m_pMoire24SpriteFont.LineSpacing;
             vecOrigin.X = 1;
             vecOrigin.Y = 1;
-            pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, m_sbText, vecPosition + vecOrigin, Color.Black);
-            pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, m_sbText, vecPosition, pColor);
+            pSpriteBatch.DrawString(m_pMoire24SpriteFont, m_sbText, vecPosition + vecOrigin, Color.Black);
+            pSpriteBatch.DrawString(m_pMoire24SpriteFont, m_sbText, vecPosition, pColor);
 
             // DISPLAY REQUIRED SCORE
             m_sbText.Length = 0;
             m_sbText.Append("REQUIRED SCORE: ");
             m_sbText.Append(5);
-            vecPosition.X = 1280 - (m_pMoireExtraBold24SpriteFont.MeasureString(m_sbText).X + 128);
-            vecPosition.Y = vecPosition.Y + m_pMoireExtraBold24SpriteFont.LineSpacing;
+            vecPosition.X = 1280 - (m_pMoire24SpriteFont.MeasureString(m_sbText).X + 128);
+            vecPosition.Y = vecPosition.Y + m_pMoire24SpriteFont.LineSpacing;
             vecOrigin.X = 1;
             vecOrigin.Y = 1;
-            pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, m_sbText, vecPosition + vecOrigin, Color.Black);
-            pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, m_sbText, vecPosition, pColor);
+            pSpriteBatch.DrawString(m_pMoire24SpriteFont, m_sbText, vecPosition + vecOrigin, Color.Black);
+            pSpriteBatch.DrawString(m_pMoire24SpriteFont, m_sbText, vecPosition, pColor);
 
             if (this.m_bGameOver)
             {
                 m_sbText.Length = 0;
                 m_sbText.Append("GAME OVER");
                 // Centres the text on the 1280x720 screen.
-                vecPosition.X = (1280 - m_pMoireExtraBold24SpriteFont.MeasureString(m_sbText).X) * 0.5f;
-                vecPosition.Y = (720 - m_pMoireExtraBold24SpriteFont.MeasureString(m_sbText).Y) * 0.5f;
+                vecPosition.X = (1280 - m_pMoire24SpriteFont.MeasureString(m_sbText).X) * 0.5f;
+                vecPosition.Y = (720 - m_pMoire24SpriteFont.MeasureString(m_sbText).Y) * 0.5f;
                 vecOrigin.X = 1;
                 vecOrigin.Y = 1;
-                pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, m_sbText, vecPosition + vecOrigin, Color.Black);
-                pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, m_sbText, vecPosition, pColor);
+                pSpriteBatch.DrawString(m_pMoire24SpriteFont, m_sbText, vecPosition + vecOrigin, Color.Black);
+                pSpriteBatch.DrawString(m_pMoire24SpriteFont, m_sbText, vecPosition, pColor);
             }
         }
         #endregion

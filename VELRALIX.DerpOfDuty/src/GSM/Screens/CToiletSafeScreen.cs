@@ -32,7 +32,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
     {
         #region Fields
 
-        private SpriteFont m_pMoireExtraBold24SpriteFont;
+        private SpriteFont m_pMoire24SpriteFont;
 
 		private SpriteFont m_pMoireExtraBold36SpriteFont;
 
@@ -128,7 +128,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 		{
 			// A circular dead zone keeps diagonal stick input from being clipped on the pointer.
 			CInputState.SetGamePadDeadZone(GamePadDeadZone.Circular);
-			m_pMoireExtraBold24SpriteFont = CFontFactory.GetInstance().GetGuiFont(ScreenManager.Game, GuiFonts.Moire24SpriteFont);
+			m_pMoire24SpriteFont = CFontFactory.GetInstance().GetGuiFont(ScreenManager.Game, GuiFonts.Moire24SpriteFont);
 			m_pMoireExtraBold36SpriteFont = CFontFactory.GetInstance().GetGuiFont(ScreenManager.Game, GuiFonts.MoireExtraBold36SpriteFont);
 			ContentManager pContentManager = ScreenManager.Game.Content;
 			m_pGameplayTexture = CViewLocator.GetSpriteSheetFactory().GetTexture(SpriteSheetEnum.GAMEPLAY);
@@ -447,12 +447,12 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
 			vecPosition.X += m_recButtonB.Width + 5;
 			// Centres the text line vertically against the button icon.
-			vecPosition.Y += (m_recButtonB.Height - m_pMoireExtraBold24SpriteFont.LineSpacing) * 0.5f;
+			vecPosition.Y += (m_recButtonB.Height - m_pMoire24SpriteFont.LineSpacing) * 0.5f;
 			vecOrigin.X = -1;
 			vecOrigin.Y = -1;
 
-			pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "EXIT", vecPosition, Color.Black, 0, vecOrigin, 1f, SpriteEffects.None, 0);
-			pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "EXIT", vecPosition, Color.White);
+			pSpriteBatch.DrawString(m_pMoire24SpriteFont, "EXIT", vecPosition, Color.Black, 0, vecOrigin, 1f, SpriteEffects.None, 0);
+			pSpriteBatch.DrawString(m_pMoire24SpriteFont, "EXIT", vecPosition, Color.White);
 
 			pSpriteBatch.Draw(m_pGameplayTexture, m_vecMousePosition, m_recHandSource, m_pMouseColor * TransitionAlpha, 0, new Vector2(), 1f, SpriteEffects.None, 0);
 			

@@ -39,7 +39,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         private Boolean m_bOpeningSceneLoaded       = false;
         private Boolean m_bBlink                    = false;
 
-        private SpriteFont m_pMoireExtraBold24SpriteFont    = null;
+        private SpriteFont m_pMoire24SpriteFont    = null;
         private SpriteFont m_pMoireExtraBold36SpriteFont    = null;
 
         private PlayerIndex m_pPlayerIndex                  = PlayerIndex.One;
@@ -127,7 +127,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
             CInputState.SetGamePadDeadZone(GamePadDeadZone.Circular);
 
-            m_pMoireExtraBold24SpriteFont = CFontFactory.GetInstance().GetGuiFont(ScreenManager.Game, GuiFonts.Moire24SpriteFont);
+            m_pMoire24SpriteFont = CFontFactory.GetInstance().GetGuiFont(ScreenManager.Game, GuiFonts.Moire24SpriteFont);
             m_pMoireExtraBold36SpriteFont = CFontFactory.GetInstance().GetGuiFont(ScreenManager.Game, GuiFonts.MoireExtraBold36SpriteFont);
 
             m_pGuiTexture = CViewLocator.GetSpriteSheetFactory().GetTexture(SpriteSheetEnum.DODAtlas);

@@ -36,7 +36,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         private Vector2 m_vecOverlayPosition = new Vector2();
         private ContentManager m_pContentManager;
         private Effect m_pLinearBurn;
-        private SpriteFont m_pMoireExtraBold24SpriteFont;
+        private SpriteFont m_pMoire24SpriteFont;
         private SpriteFont m_pMoireExtraBold36SpriteFont;
         private PlayerIndex m_pPlayerIndex;
         private GraphicsDevice m_pGraphicsDevice;
@@ -130,7 +130,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
             CInputState.SetGamePadDeadZone(GamePadDeadZone.Circular);
 
-            m_pMoireExtraBold24SpriteFont = CFontFactory.GetInstance().GetGuiFont(ScreenManager.Game, GuiFonts.Moire24SpriteFont);
+            m_pMoire24SpriteFont = CFontFactory.GetInstance().GetGuiFont(ScreenManager.Game, GuiFonts.Moire24SpriteFont);
             m_pMoireExtraBold36SpriteFont = CFontFactory.GetInstance().GetGuiFont(ScreenManager.Game, GuiFonts.MoireExtraBold36SpriteFont);
 
             m_pTrailerTexture = CViewLocator.GetTextureFactory().GetTexture(m_pCStage.StageType);
@@ -636,7 +636,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                                                 // point font, matching the width used inside the
                                                 // answer overlay; the wrapped text is cached once so
                                                 // Draw does not rewrap it every frame.
-                                                m_sbParsedLine.Append(CFormatText.AddLineBreaks(m_pMoireExtraBold24SpriteFont, m_pCConversation.GetCurrentLine().Text, 930));
+                                                m_sbParsedLine.Append(CFormatText.AddLineBreaks(m_pMoire24SpriteFont, m_pCConversation.GetCurrentLine().Text, 930));
                                                 m_pStageStateEnum = StageStateEnum.DisplayingLine;
                                             }
                                         }
@@ -1081,14 +1081,14 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     // vertically; for a 48 pixel button and a 32 pixel line spacing it moves down
                     // by 8 pixels.
                     m_vecPosition.X += (m_recButtonB.Width + 5);
-                    m_vecPosition.Y += (m_recButtonB.Height - m_pMoireExtraBold24SpriteFont.LineSpacing) * 0.5f;
+                    m_vecPosition.Y += (m_recButtonB.Height - m_pMoire24SpriteFont.LineSpacing) * 0.5f;
 
                     // An origin of -1, -1 shifts the black copy one pixel right and down, so the
                     // white copy drawn next has a drop shadow.
                     m_vecOrigin.X = -1;
                     m_vecOrigin.Y = -1;
-                    pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "EXIT", m_vecPosition, Color.Black, 0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
-                    pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "EXIT", m_vecPosition, Color.White);
+                    pSpriteBatch.DrawString(m_pMoire24SpriteFont, "EXIT", m_vecPosition, Color.Black, 0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
+                    pSpriteBatch.DrawString(m_pMoire24SpriteFont, "EXIT", m_vecPosition, Color.White);
                 }
 
                 if (pCLevel.ItemList.Count > 0)
@@ -1098,12 +1098,12 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     pSpriteBatch.Draw(m_pGuiTexture, m_vecPosition, m_recButtonY, Color.White);
 
                     m_vecPosition.X += (m_recButtonY.Width + 5);
-                    m_vecPosition.Y += (m_recButtonY.Height - m_pMoireExtraBold24SpriteFont.LineSpacing) * 0.5f;
+                    m_vecPosition.Y += (m_recButtonY.Height - m_pMoire24SpriteFont.LineSpacing) * 0.5f;
 
                     m_vecOrigin.X = -1;
                     m_vecOrigin.Y = -1;
-                    pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "INVENTORY", m_vecPosition, Color.Black, 0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
-                    pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "INVENTORY", m_vecPosition, Color.White);
+                    pSpriteBatch.DrawString(m_pMoire24SpriteFont, "INVENTORY", m_vecPosition, Color.Black, 0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
+                    pSpriteBatch.DrawString(m_pMoire24SpriteFont, "INVENTORY", m_vecPosition, Color.White);
                 }
             }
             else if (m_pStageStateEnum == StageStateEnum.WaitingForUseMouseInput)
@@ -1134,12 +1134,12 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 pSpriteBatch.Draw(m_pGuiTexture, m_vecPosition, m_recButtonB, Color.White);
 
                 m_vecPosition.X += (m_recButtonB.Width + 5);
-                m_vecPosition.Y += (m_recButtonB.Height - m_pMoireExtraBold24SpriteFont.LineSpacing) * 0.5f;
+                m_vecPosition.Y += (m_recButtonB.Height - m_pMoire24SpriteFont.LineSpacing) * 0.5f;
 
                 m_vecOrigin.X = -1;
                 m_vecOrigin.Y = -1;
-                pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "CANCEL", m_vecPosition, Color.Black, 0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
-                pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "CANCEL", m_vecPosition, Color.White);
+                pSpriteBatch.DrawString(m_pMoire24SpriteFont, "CANCEL", m_vecPosition, Color.Black, 0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
+                pSpriteBatch.DrawString(m_pMoire24SpriteFont, "CANCEL", m_vecPosition, Color.White);
             }
         }
 
@@ -1220,11 +1220,11 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
 
                 m_vecPosition.X = m_vecOverlayPosition.X + 20;
                 m_vecPosition.Y = m_vecOverlayPosition.Y + 10;
-                pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "Ask about:", m_vecPosition, Color.White * TransitionAlpha);
+                pSpriteBatch.DrawString(m_pMoire24SpriteFont, "Ask about:", m_vecPosition, Color.White * TransitionAlpha);
 
                 // A gap of one third of a line separates the heading from the first entry; the
                 // entries then follow one line apart.
-                m_vecPosition.Y += (float)m_pMoireExtraBold24SpriteFont.LineSpacing * 1.33f;
+                m_vecPosition.Y += (float)m_pMoire24SpriteFont.LineSpacing * 1.33f;
 
                 // Entry text starts half a radio button width plus 20 pixels to the right of the
                 // button's left edge.
@@ -1247,15 +1247,15 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         if (pCConversation == pConversation)
                         {
                             pSpriteBatch.Draw(m_pGuiTexture, m_vecPosition, m_recFilledRadioButton, Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
-                            pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, pConversation.Text, m_vecPosition + m_vecOffset, Color.White * TransitionAlpha, 0.0f, Vector2.Zero, 1.0f, SpriteEffects.None, 0.0f);
+                            pSpriteBatch.DrawString(m_pMoire24SpriteFont, pConversation.Text, m_vecPosition + m_vecOffset, Color.White * TransitionAlpha, 0.0f, Vector2.Zero, 1.0f, SpriteEffects.None, 0.0f);
                         }
                         else
                         {
                             pSpriteBatch.Draw(m_pGuiTexture, m_vecPosition, m_recEmptyRadioButton, Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
-                            pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, pConversation.Text, m_vecPosition + m_vecOffset, Color.White * TransitionAlpha * 0.5f, 0.0f, Vector2.Zero, 1.0f, SpriteEffects.None, 0.0f);
+                            pSpriteBatch.DrawString(m_pMoire24SpriteFont, pConversation.Text, m_vecPosition + m_vecOffset, Color.White * TransitionAlpha * 0.5f, 0.0f, Vector2.Zero, 1.0f, SpriteEffects.None, 0.0f);
                         }
 
-                        m_vecPosition.Y += (float)m_pMoireExtraBold24SpriteFont.LineSpacing * 1.00f;
+                        m_vecPosition.Y += (float)m_pMoire24SpriteFont.LineSpacing * 1.00f;
 
                         #endregion Selection Control
                     }
@@ -1271,17 +1271,17 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     // The exit hint is aligned to the lower right of the overlay with 20 pixels of
                     // right margin and 10 pixels of bottom margin, measuring the text so the
                     // button and label fit exactly.
-                    m_vecPosition.X = m_vecOverlayPosition.X + m_recAnswerOverlay.Width - (20 + m_pMoireExtraBold24SpriteFont.MeasureString(m_sbText).X + m_recButtonB.Width + 5);
+                    m_vecPosition.X = m_vecOverlayPosition.X + m_recAnswerOverlay.Width - (20 + m_pMoire24SpriteFont.MeasureString(m_sbText).X + m_recButtonB.Width + 5);
                     m_vecPosition.Y = m_vecOverlayPosition.Y + m_recAnswerOverlay.Height - (10 + m_recButtonB.Height);
                     pSpriteBatch.Draw(m_pGuiTexture, m_vecPosition, m_recButtonB, Color.White);
 
                     m_vecPosition.X += (m_recButtonB.Width + 5);
-                    m_vecPosition.Y += (m_recButtonB.Height - m_pMoireExtraBold24SpriteFont.LineSpacing) * 0.5f;
+                    m_vecPosition.Y += (m_recButtonB.Height - m_pMoire24SpriteFont.LineSpacing) * 0.5f;
 
                     m_vecOrigin.X = -1;
                     m_vecOrigin.Y = -1;
-                    pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "EXIT", m_vecPosition, Color.Black, 0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
-                    pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "EXIT", m_vecPosition, Color.White);
+                    pSpriteBatch.DrawString(m_pMoire24SpriteFont, "EXIT", m_vecPosition, Color.Black, 0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
+                    pSpriteBatch.DrawString(m_pMoire24SpriteFont, "EXIT", m_vecPosition, Color.White);
                 }
 
                 #endregion Button B: Exit Conversation
@@ -1314,9 +1314,9 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                 pSpriteBatch.Draw(m_pGuiTexture, m_vecPosition, m_recAnswerOverlay, Color.White * TransitionAlpha);
                 m_vecPosition.X += 20;
                 m_vecPosition.Y += 10;
-                pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, m_sbParsedLine, m_vecPosition, Color.White * TransitionAlpha);
+                pSpriteBatch.DrawString(m_pMoire24SpriteFont, m_sbParsedLine, m_vecPosition, Color.White * TransitionAlpha);
 
-                m_vecPosition.Y += (float)m_pMoireExtraBold24SpriteFont.LineSpacing * 1.33f;
+                m_vecPosition.Y += (float)m_pMoire24SpriteFont.LineSpacing * 1.33f;
 
                 m_vecOffset.X = (m_recFilledRadioButton.Width * 0.5f) + 20;
                 m_vecOffset.Y = 0;
@@ -1338,16 +1338,16 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                         {
                             pSpriteBatch.Draw(m_pGuiTexture, m_vecPosition, m_recFilledRadioButton, Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
                             int iNextLine = m_pCConversation.GetCurrentLine().AnswerList[m_iAnswer - 1].NextLineOID;
-                            pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, pAnswer.Text, m_vecPosition + m_vecOffset, Color.White * TransitionAlpha, 0.0f, Vector2.Zero, 1.0f, SpriteEffects.None, 0.0f);
+                            pSpriteBatch.DrawString(m_pMoire24SpriteFont, pAnswer.Text, m_vecPosition + m_vecOffset, Color.White * TransitionAlpha, 0.0f, Vector2.Zero, 1.0f, SpriteEffects.None, 0.0f);
                         }
                         else
                         {
                             pSpriteBatch.Draw(m_pGuiTexture, m_vecPosition, m_recEmptyRadioButton, Color.White * TransitionAlpha, 0.0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
                             int iNextLine = pAnswer.NextLineOID;
-                            pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, pAnswer.Text, m_vecPosition + m_vecOffset, Color.White * TransitionAlpha * 0.5f, 0.0f, Vector2.Zero, 1.0f, SpriteEffects.None, 0.0f);
+                            pSpriteBatch.DrawString(m_pMoire24SpriteFont, pAnswer.Text, m_vecPosition + m_vecOffset, Color.White * TransitionAlpha * 0.5f, 0.0f, Vector2.Zero, 1.0f, SpriteEffects.None, 0.0f);
                         }
 
-                        m_vecPosition.Y += (float)m_pMoireExtraBold24SpriteFont.LineSpacing * 1.00f;
+                        m_vecPosition.Y += (float)m_pMoire24SpriteFont.LineSpacing * 1.00f;
 
                         #endregion Selection Control
                     }
@@ -1367,17 +1367,17 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
                     m_sbText.Length = 0;
                     m_sbText.Append("SKIP");
 
-                    m_vecPosition.X = m_vecOverlayPosition.X + m_recAnswerOverlay.Width - (20 + m_pMoireExtraBold24SpriteFont.MeasureString(m_sbText).X + m_recButtonY.Width + 5);
+                    m_vecPosition.X = m_vecOverlayPosition.X + m_recAnswerOverlay.Width - (20 + m_pMoire24SpriteFont.MeasureString(m_sbText).X + m_recButtonY.Width + 5);
                     m_vecPosition.Y = m_vecOverlayPosition.Y + m_recAnswerOverlay.Height - (10 + m_recButtonY.Height);
                     pSpriteBatch.Draw(m_pGuiTexture, m_vecPosition, m_recButtonY, Color.White);
 
                     m_vecPosition.X += (m_recButtonY.Width + 5);
-                    m_vecPosition.Y += (m_recButtonY.Height - m_pMoireExtraBold24SpriteFont.LineSpacing) * 0.5f;
+                    m_vecPosition.Y += (m_recButtonY.Height - m_pMoire24SpriteFont.LineSpacing) * 0.5f;
 
                     m_vecOrigin.X = -1;
                     m_vecOrigin.Y = -1;
-                    pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, m_sbText, m_vecPosition, Color.Black, 0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
-                    pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, m_sbText, m_vecPosition, Color.White);
+                    pSpriteBatch.DrawString(m_pMoire24SpriteFont, m_sbText, m_vecPosition, Color.Black, 0f, m_vecOrigin, 1.0f, SpriteEffects.None, 0.0f);
+                    pSpriteBatch.DrawString(m_pMoire24SpriteFont, m_sbText, m_vecPosition, Color.White);
                 }
 
                 #endregion Button Y: Skip Dialogue

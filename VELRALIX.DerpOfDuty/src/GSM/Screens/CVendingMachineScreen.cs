@@ -33,7 +33,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         /// <summary>
         /// Fonts
         /// </summary>
-        private SpriteFont m_pMoireExtraBold24SpriteFont;
+        private SpriteFont m_pMoire24SpriteFont;
         private SpriteFont m_pMoireExtraBold36SpriteFont;
         
         /// <summary>
@@ -146,7 +146,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             CInputState.SetGamePadDeadZone(GamePadDeadZone.Circular);
 
             // Load Fonts
-            m_pMoireExtraBold24SpriteFont = CFontFactory.GetInstance().GetGuiFont(ScreenManager.Game, GuiFonts.Moire24SpriteFont);
+            m_pMoire24SpriteFont = CFontFactory.GetInstance().GetGuiFont(ScreenManager.Game, GuiFonts.Moire24SpriteFont);
             m_pMoireExtraBold36SpriteFont = CFontFactory.GetInstance().GetGuiFont(ScreenManager.Game, GuiFonts.MoireExtraBold36SpriteFont);
 
             // Load Texture
@@ -631,7 +631,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             vecLeftColumn.X = vecLeftColumn.X + (m_recButtonB.Width + 5);
             // This centres the text line against the icon. For example, a 48 px icon with 32 px
             // line spacing shifts the text down 8 px.
-            vecLeftColumn.Y = vecLeftColumn.Y + (m_recButtonB.Height - m_pMoireExtraBold24SpriteFont.LineSpacing) * 0.5f;
+            vecLeftColumn.Y = vecLeftColumn.Y + (m_recButtonB.Height - m_pMoire24SpriteFont.LineSpacing) * 0.5f;
 
             // Create Offset
             vecOffset.X = -1;
@@ -640,10 +640,10 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             vecOffset.Y = -1;
 
             // Draw Shadow
-            pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "EXIT", vecLeftColumn, Color.Black, 0.0f, vecOffset, 1.0f, SpriteEffects.None, 0.0f);
+            pSpriteBatch.DrawString(m_pMoire24SpriteFont, "EXIT", vecLeftColumn, Color.Black, 0.0f, vecOffset, 1.0f, SpriteEffects.None, 0.0f);
 
             // Draw Text
-            pSpriteBatch.DrawString(m_pMoireExtraBold24SpriteFont, "EXIT", vecLeftColumn, Color.White);
+            pSpriteBatch.DrawString(m_pMoire24SpriteFont, "EXIT", vecLeftColumn, Color.White);
 
             // Draw Mouse Position
             pSpriteBatch.Draw(m_pGameplayTexture, m_vecMousePosition, m_recHandSource, m_pMouseColor * TransitionAlpha);
