@@ -1036,7 +1036,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             m_vecPosition.X = m_pViewport.Width *0.5f;
             m_vecPosition.Y = m_pViewport.Height *0.5f;
 
-            // Draw order matters: trailer, static, topic list, red overlay, black lights fade,
+            // Draw order matters: trailer, static, topic list, white light, black lights fade,
             // dialogue, stage messages, centred message and finally the cursor and button hints on
             // top.
             CViewLocator.GetTrailerRenderer().Draw(pSpriteBatch, Color.White * TransitionAlpha, m_pCStage, pGameTime);
