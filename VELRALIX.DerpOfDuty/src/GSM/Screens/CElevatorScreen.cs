@@ -408,16 +408,16 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
         /// <param name="pSpriteBatch">Sprite plot the dot in.</param>
         private void DrawCircle(Vector2 vecCentrePosition, int iRadius, SpriteBatch pSpriteBatch)
         {
-            Vector2 v;
-            float dTheta = 0.1f;
-            float angle = 0f;
+            Vector2 vecPosition;
+            float fAngleStep = 0.1f;
+            float fAngle = 0f;
 
-            while (angle < 2 * Math.PI)
+            while (fAngle < 2 * Math.PI)
             {
                 try
                 {
-                    v = new Vector2() { X = (float)(iRadius * Math.Cos(angle)), Y = (float)(iRadius * Math.Sin(angle)) } + vecCentrePosition;
-                    angle += dTheta;
+                    vecPosition = new Vector2() { X = (float)(iRadius * Math.Cos(fAngle)), Y = (float)(iRadius * Math.Sin(fAngle)) } + vecCentrePosition;
+                    fAngle += fAngleStep;
                 }
                 catch (Exception ex)
                 {
