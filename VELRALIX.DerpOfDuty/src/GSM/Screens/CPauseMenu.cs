@@ -97,7 +97,7 @@ namespace VELRALIX.DerpOfDuty.GSM.Screens
             {
                 // Adds about 1/30 per update, so the fade takes roughly 30 updates: 0.5 seconds at
                 // 60 updates a second.
-                m_fLightAlpha += 0.033333335f;
+                m_fLightAlpha += 1.0f / 30.0f;
                 // Uses > rather than >=, so one extra step past 1.0 happens before the exit; the
                 // value is clamped so the overlay is never drawn above full opacity.
                 if (m_fLightAlpha > 1.0f)
