@@ -264,9 +264,9 @@ namespace VELRALIX.DerpOfDuty.Services
                             }
                             else
                             {
-                                foreach (CItem key in pCLevel.ItemList)
+                                foreach (CItem pCInventoryItem in pCLevel.ItemList)
                                 {
-                                    if (key.Actor == pCItemActor)
+                                    if (pCInventoryItem.Actor == pCItemActor)
                                     {
                                         bFoundItem = true;
                                         break;
@@ -313,12 +313,12 @@ namespace VELRALIX.DerpOfDuty.Services
                         pCActor = pCLevel.FindActor(Int32.Parse(sParams[0]));
                         if (pCActor != null)
                         {
-                            foreach (CItem key in pCLevel.ItemList)
+                            foreach (CItem pCInventoryItem in pCLevel.ItemList)
                             {
-                                if (key.Actor == pCActor)
+                                if (pCInventoryItem.Actor == pCActor)
                                 {
                                     bFoundLink = true;
-                                    pCLevel.ItemList.Remove(key);
+                                    pCLevel.ItemList.Remove(pCInventoryItem);
                                     pCCommand.SetComplete(true);
                                     break;
                                 }
@@ -618,14 +618,14 @@ namespace VELRALIX.DerpOfDuty.Services
                     case ActionType.MOVE_BIGHEAD_X_POSITION:
 
                         iCounter = 1;
-                        foreach (CBigHead key in pCLevel.GetBigHeadList())
+                        foreach (CBigHead pCBigHead in pCLevel.GetBigHeadList())
                         {
                             if (iCounter == Int32.Parse(pCCommand.Param1))
                             {
                                 vecPosition = Vector2.Zero;
-                                vecPosition = key.Position;
+                                vecPosition = pCBigHead.Position;
                                 vecPosition.X = Int32.Parse(pCCommand.Param2);
-                                key.Position = vecPosition;
+                                pCBigHead.Position = vecPosition;
 
                             }
                             iCounter++;
@@ -636,14 +636,14 @@ namespace VELRALIX.DerpOfDuty.Services
                     case ActionType.MOVE_BIGHEAD_Y_POSITION:
 
                         iCounter = 1;
-                        foreach (CBigHead key in pCLevel.GetBigHeadList())
+                        foreach (CBigHead pCBigHead in pCLevel.GetBigHeadList())
                         {
                             if (iCounter == Int32.Parse(pCCommand.Param1))
                             {
                                 vecPosition = Vector2.Zero;
-                                vecPosition = key.Position;
+                                vecPosition = pCBigHead.Position;
                                 vecPosition.Y = Int32.Parse(pCCommand.Param2);
-                                key.Position = vecPosition;
+                                pCBigHead.Position = vecPosition;
                             }
                             iCounter++;
                         }
@@ -653,11 +653,11 @@ namespace VELRALIX.DerpOfDuty.Services
                     case ActionType.SET_BIGHEAD_VISIBLE:
 
                         iCounter = 1;
-                        foreach (CBigHead key in pCLevel.GetBigHeadList())
+                        foreach (CBigHead pCBigHead in pCLevel.GetBigHeadList())
                         {
                             if (iCounter == Int32.Parse(sParams[0]))
                             {
-                                key.Visible = Boolean.Parse(sParams[1]);
+                                pCBigHead.Visible = Boolean.Parse(sParams[1]);
                             }
                             iCounter++;
                         }
@@ -1234,10 +1234,10 @@ namespace VELRALIX.DerpOfDuty.Services
                     case ActionType.ENABLE_AUTO_EXIT:
 
                         bFound = false;
-                        foreach (CConversation key in pCLevel.ConversationList)
-                            if (key.OID == Int32.Parse(sParams[0])) 
+                        foreach (CConversation pCItemConversation in pCLevel.ConversationList)
+                            if (pCItemConversation.OID == Int32.Parse(sParams[0])) 
                             {
-                                key.AutoExitEnabled = true;
+                                pCItemConversation.AutoExitEnabled = true;
                                 bFound = true;
                             }
                         if (bFound == true)
@@ -1249,10 +1249,10 @@ namespace VELRALIX.DerpOfDuty.Services
                     case ActionType.DISABLE_AUTO_EXIT:
 
                         bFound = false;
-                        foreach (CConversation key in pCLevel.ConversationList)
-                            if (key.OID == Int32.Parse(sParams[0])) 
+                        foreach (CConversation pCItemConversation in pCLevel.ConversationList)
+                            if (pCItemConversation.OID == Int32.Parse(sParams[0])) 
                             {
-                                key.AutoExitEnabled = false;
+                                pCItemConversation.AutoExitEnabled = false;
                                 bFound = true;
                             }
                         if (bFound == true)
