@@ -308,7 +308,6 @@ namespace VELRALIX.DerpOfDuty.Services
                     // InvalidOperationException.
                     case ActionType.REMOVE_ITEM:
 
-                        CItem pItem = new CItem();
                         bool bFoundLink = false;
                         pCActor = pCLevel.FindActor(Int32.Parse(sParams[0]));
                         if (pCActor != null)
