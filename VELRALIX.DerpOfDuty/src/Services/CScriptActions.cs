@@ -1658,8 +1658,8 @@ namespace VELRALIX.DerpOfDuty.Services
                     // command when it is started next time.
                     m_bExecuteCommands = false;
                     m_tsCommandDelay = TimeSpan.Zero;
-                    foreach (CCommand pC in pCCommandList)
-                        pC.SetComplete(false);
+                    foreach (CCommand pCIsCommand in pCCommandList)
+                        pCIsCommand.SetComplete(false);
                 }
             }
         }
