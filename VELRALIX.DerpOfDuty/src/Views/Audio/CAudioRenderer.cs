@@ -962,7 +962,7 @@ namespace VELRALIX.DerpOfDuty.Views.Audio
         #endregion
 
         /// <summary>
-        /// Runs when the game is being diposed of
+        /// Runs when the game is being disposed of
         /// </summary>
         protected override void Dispose(bool disposing)
         {
